@@ -62,6 +62,11 @@ namespace NorneLin.Integrations.Framework.API
         /// </summary>
         private string ListViewFilterHistoryParameters { get; set; }
 
+        public ApiCollectionConvention(ApiSort sort, int limit)
+            : this(sort, limit, "0")
+        {
+        }
+
         public ApiCollectionConvention(ApiSort sort, int limit, string firstResult)
         {
             this.sorts = new List<ApiSort> { sort };

@@ -99,7 +99,7 @@ namespace NorneLin.Integrations.Framework.API
         {
             // The offset is written as hh:mm, so a zone five hours behind UTC gives, for example,
             // "2024-01-02T03:04:05.678-05:00".
-            return this.DateTimeOffset.ToLocalTime().ToString(this.Format) + TimeZoneInfo.Local.GetUtcOffset(this.DateTimeOffset).ToString(this.OffsetFormat);
+            return this.DateTimeOffset.ToLocalTime().ToString(this.Format, System.Globalization.CultureInfo.InvariantCulture) + TimeZoneInfo.Local.GetUtcOffset(this.DateTimeOffset).ToString(this.OffsetFormat);
         }
 
         /// <summary>

@@ -13,6 +13,16 @@ namespace NorneLin.Integrations.Framework.API
         /// <summary>
         /// Sort in descending order.
         /// </summary>
-        Descending = 2
+        Descending = 2,
+
+        /// <summary>
+        /// Same as Ascending.
+        /// </summary>
+        ASC = 1,
+
+        /// <summary>
+        /// Same as Descending.
+        /// </summary>
+        DESC = 2
     }
 }

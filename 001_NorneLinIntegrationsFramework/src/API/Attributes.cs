@@ -88,4 +88,30 @@ namespace NorneLin.Integrations.Framework.API
             Version = new Version(version);
         }
     }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = true)]
+    public sealed class ElementTypeAttribute : Attribute
+    {
+        public string Name { get; private set; }
+
+        public ElementTypeAttribute(string name)
+        {
+            Name = name;
+        }
+    }
+
+    /// <summary>
+    /// Marks a static property that ResourceFactory.LoadStaticProperties fills with the loaded
+    /// resource whose Name matches.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
+    public sealed class StaticResourceAttribute : Attribute
+    {
+        public string Name { get; private set; }
+
+        public StaticResourceAttribute(string name)
+        {
+            Name = name;
+        }
+    }
 }

@@ -40,12 +40,16 @@ namespace NorneLin.Integrations.Framework.API
                 HttpCode = task.Result.HttpCode;
                 if (task.Result.HttpCode == HttpStatusCode.OK)
                 {
-                    // Content is not checked for null before it is decoded, so a 200 response
-                    // without a body throws here. Serializer exceptions are not caught.
-                    Content = UTF8Encoding.UTF8.GetString(task.Result.Content, 0, task.Result.Content.Length);
-                    if (Content != null)
+                    // A serializer or cast failure is stored in Exception, so the awaiting caller
+                    // still gets this response.
+                    try
                     {
+                        Content = UTF8Encoding.UTF8.GetString(task.Result.Content, 0, task.Result.Content.Length);
                         Data = (T)serializer.GetResource(Content);
+                    }
+                    catch (Exception e)
+                    {
+                        Exception = e;
                     }
                 }
             }

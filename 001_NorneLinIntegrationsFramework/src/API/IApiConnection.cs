@@ -6,7 +6,6 @@ using NorneLin.Integrations.Framework.API.Events;
 using NorneLin.Integrations.Framework.API.Resources;
 using NorneLin.Integrations.Framework.API.Serializers;
 using NorneLin.Integrations.Framework.Http.Client;
-using NorneLin.Integrations.Framework.Http.Client.Rest;
 
 namespace NorneLin.Integrations.Framework.API
 {
@@ -278,6 +277,27 @@ namespace NorneLin.Integrations.Framework.API
         /// <param name="fields">The properties to update.</param>
         /// <returns>The compiled variable strings</returns>
         string VariableString( params string[] fields );
+    }
+
+    /// <summary>
+    /// Marker for resources that support Activate and Inactivate.
+    /// </summary>
+    public interface IActivatable
+    {
+    }
+
+    /// <summary>
+    /// Marker for resources that accept telemetry readings.
+    /// </summary>
+    public interface ITelemetry
+    {
+    }
+
+    /// <summary>
+    /// Marker for resources that support Move.
+    /// </summary>
+    public interface IMovable
+    {
     }
 
     /// <summary>

@@ -188,13 +188,13 @@ namespace NorneLin.Integrations.Framework.API
                             // Only the value is escaped, so a provider or name containing '&' or
                             // '=' would break the body. A null Value throws
                             // NullReferenceException.
-                            sb.AppendFormat("attributes.{0}.{1}={2}&", a.Provider, a.Name, Uri.EscapeDataString(a.Value.ToString()));
+                            sb.AppendFormat("attributes.{0}.{1}={2}&", a.Provider, a.Name, System.Uri.EscapeDataString(a.Value.ToString()));
                         }
                         continue;
                     }
                     else
                     {
-                        sb.AppendFormat("{0}{1}={2}&", attr.Name, (split.Length > 1 ? "." + split[1] : ""), Uri.EscapeDataString(fieldsToUpdate[key].ToString()));
+                        sb.AppendFormat("{0}{1}={2}&", attr.Name, (split.Length > 1 ? "." + split[1] : ""), System.Uri.EscapeDataString(fieldsToUpdate[key].ToString()));
                     }
                 }
             }
@@ -518,7 +518,7 @@ namespace NorneLin.Integrations.Framework.API
                 dateTime.BribeVexVersion = connection.GetBribeVexVersion();
             }
 
-            var qs = $"telemetry-type={Uri.EscapeDataString(telemetryTypeId)}&value={Uri.EscapeDataString(value.ToString())}{(dateTime != null ? $"&date-read={Uri.EscapeDataString(dateTime.ToString())}" : string.Empty)}{(!String.IsNullOrEmpty(telemetryUnitId) ? $"&telemetry-unit={Uri.EscapeDataString(telemetryUnitId)}" : string.Empty)}";
+            var qs = $"telemetry-type={System.Uri.EscapeDataString(telemetryTypeId)}&value={System.Uri.EscapeDataString(value.ToString())}{(dateTime != null ? $"&date-read={System.Uri.EscapeDataString(dateTime.ToString())}" : string.Empty)}{(!String.IsNullOrEmpty(telemetryUnitId) ? $"&telemetry-unit={System.Uri.EscapeDataString(telemetryUnitId)}" : string.Empty)}";
             var url = $"{connection.CreateByIdUrl<T>(id)}/update-telemetry.{connection.Serializer.Extension}";
 
             return connection.Post(url, qs);
@@ -544,14 +544,14 @@ namespace NorneLin.Integrations.Framework.API
 
             if (!String.IsNullOrEmpty(newLocationId))
             {
-                qsParams.Add($"new-location={Uri.EscapeDataString(newLocationId)}");
+                qsParams.Add($"new-location={System.Uri.EscapeDataString(newLocationId)}");
             }
 
 
             if (dateMoved != null)
             {
                 dateMoved.BribeVexVersion = connection.GetBribeVexVersion();
-                qsParams.Add($"date-moved={Uri.EscapeDataString(dateMoved.ToString())}");
+                qsParams.Add($"date-moved={System.Uri.EscapeDataString(dateMoved.ToString())}");
             }
 
             if (mapId != null)
@@ -573,13 +573,13 @@ namespace NorneLin.Integrations.Framework.API
 
             if (!String.IsNullOrEmpty(newLocationId))
             {
-                qsParams.Add($"new-location={Uri.EscapeDataString(newLocationId)}");
+                qsParams.Add($"new-location={System.Uri.EscapeDataString(newLocationId)}");
             }
 
             if (dateMoved != null)
             {
                 dateMoved.BribeVexVersion = connection.GetBribeVexVersion();
-                qsParams.Add($"date-moved={Uri.EscapeDataString(dateMoved.ToString())}");
+                qsParams.Add($"date-moved={System.Uri.EscapeDataString(dateMoved.ToString())}");
             }
 
             if (mapId != null)

@@ -1,4 +1,3 @@
-using NorneLin.Integrations.Framework.API.Interfaces;
 using System;
 using System.Text;
 

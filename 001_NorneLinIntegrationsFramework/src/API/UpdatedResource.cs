@@ -1,7 +1,6 @@
 namespace NorneLin.Integrations.Framework.API
 {
 	using System;
-	using Resources.Attributes;
 
 	/// <summary>
 	/// This class does not derive from ResourceBasic, so ResourceFactory does not register it.

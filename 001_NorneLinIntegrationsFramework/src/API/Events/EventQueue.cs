@@ -113,13 +113,11 @@ namespace NorneLin.Integrations.Framework.API.Events
         /// <param name="e">Custom event data.</param>
         protected void QueueTerminated(QueueTerminatedEventArgs e)
         {
-            // Raised without waiting on the handler, so the polling thread is not blocked while
-            // subscribers react to termination.
+            // Raised on the polling thread; a restarting handler's new loop waits on the polling
+            // lock until this loop ends.
             if (this.OnQueueTerminated != null)
             {
-                // Delegate BeginInvoke is not supported on .NET Core and later runtimes and throws
-                // PlatformNotSupportedException there.
-                OnQueueTerminated.BeginInvoke(this, e, null, null);
+                OnQueueTerminated(this, e);
             }
         }
 

@@ -1,6 +1,4 @@
 using System.Threading.Tasks;
-using NorneLin.Integrations.Framework.API.Internal;
-using NorneLin.Integrations.Framework.UriHelpers;
 
 namespace NorneLin.Integrations.Framework.API.Resources
 {
@@ -18,7 +16,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         /// <param name="connection">The <see cref="IApiConnection"/> used for calls.</param>
         /// <param name="convention">Optional API convention.</param>
         /// <returns>A <see cref="BribeVexDataResponse{T}"/> of <see cref="Task{TResult}"/> using <see cref="TemperatureStatus"/> as the Result.</returns>
-        public static Task<BribeVexDataResponse<TemperatureStatus>> LoadOptimal(IApiConnection connection, UriHelpers.ApiCollectionConvention<TemperatureStatus> convention = null)
+        public static Task<BribeVexDataResponse<TemperatureStatus>> LoadOptimal(IApiConnection connection, ApiCollectionConvention<TemperatureStatus> convention = null)
         {
             // Loads the status with Id "optimal"; the Id must match the Id used by the Optimal
             // property.
@@ -28,7 +26,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         /// <summary>
         /// Loads the status with Id "out-of-compliance" from the API.
         /// </summary>
-        public static Task<BribeVexDataResponse<TemperatureStatus>> LoadOutOfCompliance(IApiConnection connection, UriHelpers.ApiCollectionConvention<TemperatureStatus> convention = null)
+        public static Task<BribeVexDataResponse<TemperatureStatus>> LoadOutOfCompliance(IApiConnection connection, ApiCollectionConvention<TemperatureStatus> convention = null)
         {
             return Load<TemperatureStatus>(connection, "out-of-compliance", convention);
         }
@@ -36,7 +34,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         /// <summary>
         /// Loads the status with Id "types-must-be-configured-in-admin" from the API.
         /// </summary>
-        public static Task<BribeVexDataResponse<TemperatureStatus>> LoadTypesMustBeConfiguredInAdmin(IApiConnection connection, UriHelpers.ApiCollectionConvention<TemperatureStatus> convention = null)
+        public static Task<BribeVexDataResponse<TemperatureStatus>> LoadTypesMustBeConfiguredInAdmin(IApiConnection connection, ApiCollectionConvention<TemperatureStatus> convention = null)
         {
             return Load<TemperatureStatus>(connection, "types-must-be-configured-in-admin", convention);
         }
@@ -44,7 +42,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         /// <summary>
         /// Loads the status with Id "within-tolerance-range" from the API.
         /// </summary>
-        public static Task<BribeVexDataResponse<TemperatureStatus>> LoadWithinToleranceRange(IApiConnection connection, UriHelpers.ApiCollectionConvention<TemperatureStatus> convention = null)
+        public static Task<BribeVexDataResponse<TemperatureStatus>> LoadWithinToleranceRange(IApiConnection connection, ApiCollectionConvention<TemperatureStatus> convention = null)
         {
             return Load<TemperatureStatus>(connection, "within-tolerance-range", convention);
         }

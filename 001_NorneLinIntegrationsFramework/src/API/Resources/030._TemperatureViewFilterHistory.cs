@@ -1,5 +1,3 @@
-using NorneLin.Integrations.Framework.API.Internal;
-using NorneLin.Integrations.Framework.UriHelpers;
 
 namespace NorneLin.Integrations.Framework.API.Resources
 {

@@ -3,8 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;
-using NorneLin.Integrations.Framework.API.Internal;
-using NorneLin.Integrations.Framework.UriHelpers;
 
 namespace NorneLin.Integrations.Framework.API.Resources
 {
@@ -209,8 +207,8 @@ namespace NorneLin.Integrations.Framework.API.Resources
             // value is null.
             url.AppendFormat("manually-changeable={0}", IsManuallyChangeable.ToString());
             // Name and ShortName must not be null, because Uri.EscapeDataString throws on null.
-            url.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
-            url.AppendFormat("&short-name={0}", Uri.EscapeDataString(ShortName));
+            url.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
+            url.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
             
             // Collections are added only when they are non-empty, so an empty list sends nothing
             // rather than clearing values on the server.
@@ -221,7 +219,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             if (!string.IsNullOrEmpty(Department?.Id))
                 url.AppendFormat("&department={0}", Department.Id);
             if (!string.IsNullOrEmpty(Description))
-                url.AppendFormat("&description={0}", Uri.EscapeDataString(Description));
+                url.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
             if (FamilyContactQuickPickMessages.Count > 0)
                 url.Append(FamilyContactQuickPickMessages.ToApiAddString("family-contact-quick-pick-messages"));
             if (this.Location != null && !string.IsNullOrEmpty(this.Location.Id))
@@ -263,10 +261,10 @@ namespace NorneLin.Integrations.Framework.API.Resources
                         urlString.AppendFormat("&manually-changeable={0}", IsManuallyChangeable.ToString());
                         break;
                     case nameof(Name):
-                        urlString.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+                        urlString.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                         break;
                     case nameof(ShortName):
-                        urlString.AppendFormat("&short-name={0}", Uri.EscapeDataString(ShortName));
+                        urlString.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
                         break;
                     case nameof(AssignableLocationTypes):
                         urlString.Append(AssignableLocationTypes.ToApiAddString("assignable-location-types"));
@@ -275,7 +273,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                         urlString.AppendFormat("&department={0}", Department.Id);
                         break;
                     case nameof(Description):
-                        urlString.AppendFormat("&description={0}", Uri.EscapeDataString(Description));
+                        urlString.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
                         break;
                     case nameof(FamilyContactQuickPickMessages):
                         urlString.Append(FamilyContactQuickPickMessages.ToApiAddString("family-contact-quick-pick-messages"));

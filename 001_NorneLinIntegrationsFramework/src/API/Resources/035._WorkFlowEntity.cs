@@ -1,7 +1,5 @@
 using System.Text;
 using System.Threading.Tasks;
-using NorneLin.Integrations.Framework.API.Internal;
-using NorneLin.Integrations.Framework.UriHelpers;
 
 namespace NorneLin.Integrations.Framework.API.Resources
 {

@@ -1,6 +1,4 @@
 using System.Text;
-using NorneLin.Integrations.Framework.API.Internal;
-using NorneLin.Integrations.Framework.UriHelpers;
 
 namespace NorneLin.Integrations.Framework.API.Resources
 {

@@ -65,11 +65,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             // Name is escaped with no null check, so a department without a name throws here
             // rather than posting an empty name.
-            sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+            sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 
             if (!string.IsNullOrEmpty(Description))
             {
-                sb.AppendFormat("&description={0}", Uri.EscapeDataString(Description));
+                sb.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
             }
 
             // Empty collections are left out, so an update never sends an empty list for
@@ -104,14 +104,14 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 if (field == nameof(Name))
                 {
-                    sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+                    sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 }
 
                 if (field == nameof(Description))
                 {
                     // Unlike the full variant, this branch does not skip an empty Description; a
                     // null value makes Uri.EscapeDataString throw.
-                    sb.AppendFormat("&description={0}", Uri.EscapeDataString(Description));
+                    sb.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
                 }
 
                 if (field == nameof(Locations))

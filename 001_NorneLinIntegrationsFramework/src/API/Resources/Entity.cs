@@ -159,8 +159,8 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             // Name and ShortName are required and escaped without null checks, so a null in either
             // throws.
-            sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
-            sb.AppendFormat("&short-name={0}", Uri.EscapeDataString(ShortName));
+            sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
+            sb.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
 
             if (!string.IsNullOrEmpty(Department?.Id))
             {
@@ -170,7 +170,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             if (!string.IsNullOrEmpty(Notes))
             {
-                sb.AppendFormat("&notes={0}", Uri.EscapeDataString(Notes));
+                sb.AppendFormat("&notes={0}", System.Uri.EscapeDataString(Notes));
             }
 
             if (TelemetryRanges.Count > 0)
@@ -222,15 +222,15 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 }
                 else if (field == nameof(Name))
                 {
-                    sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+                    sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 }
                 else if (field == nameof(ShortName))
                 {
-                    sb.AppendFormat("&short-name={0}", Uri.EscapeDataString(ShortName));
+                    sb.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
                 }
                 else if (field == nameof(Notes))
                 {
-                    sb.AppendFormat("&notes={0}", Uri.EscapeDataString(Notes));
+                    sb.AppendFormat("&notes={0}", System.Uri.EscapeDataString(Notes));
                 }
                 else if (field == nameof(TelemetryRanges))
                 {

@@ -41,11 +41,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
             var sb = new StringBuilder();
 
             // Name is required and escaped without a null check.
-            sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+            sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 
             if (!string.IsNullOrEmpty(Color))
             {
-                sb.AppendFormat("&color={0}", Uri.EscapeDataString(Color));
+                sb.AppendFormat("&color={0}", System.Uri.EscapeDataString(Color));
             }
 
             if (HideFromUI.HasValue)
@@ -68,12 +68,12 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 if (field == nameof(Name))
                 {
-                    sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+                    sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 }
 
                 if (field == nameof(Color))
                 {
-                    sb.AppendFormat("&color={0}", Uri.EscapeDataString(Color));
+                    sb.AppendFormat("&color={0}", System.Uri.EscapeDataString(Color));
                 }
 
                 if (field == nameof(HideFromUI))

@@ -72,7 +72,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         {
             var sb = new StringBuilder(base.VariableString());
 
-            sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+            sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 
             if (HideByDefault.HasValue)
             {
@@ -116,7 +116,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 if (field == nameof(Name))
                 {
-                    sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+                    sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 }
                 else if (field == nameof(HideByDefault))
                 {

@@ -256,22 +256,22 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			// value cannot split the pairs. For example, "A&B" is sent as "A%26B".
 			if (!string.IsNullOrEmpty(FixedAssetNumber))
 			{
-				builder.AppendFormat("&fixed-asset-number={0}", Uri.EscapeDataString(FixedAssetNumber));
+				builder.AppendFormat("&fixed-asset-number={0}", System.Uri.EscapeDataString(FixedAssetNumber));
 			}
 
 			if (!string.IsNullOrEmpty(Manufacturer))
 			{
-				builder.AppendFormat("&manufacturer={0}", Uri.EscapeDataString(Manufacturer));
+				builder.AppendFormat("&manufacturer={0}", System.Uri.EscapeDataString(Manufacturer));
 			}
 
 			if (!string.IsNullOrEmpty(Model))
 			{
-				builder.AppendFormat("&model={0}", Uri.EscapeDataString(Model));
+				builder.AppendFormat("&model={0}", System.Uri.EscapeDataString(Model));
 			}
 
 			if (!string.IsNullOrEmpty(Owner))
 			{
-				builder.AppendFormat("&owner={0}", Uri.EscapeDataString(Owner));
+				builder.AppendFormat("&owner={0}", System.Uri.EscapeDataString(Owner));
 			}
 			
 			if (PlacedInServiceDate > ApiDateTime.Minimum)
@@ -281,12 +281,12 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
 			if (!string.IsNullOrEmpty(SecondaryFixedAssetNumber))
 			{
-				builder.AppendFormat("&secondary-fixed-asset-number={0}", Uri.EscapeDataString(SecondaryFixedAssetNumber));
+				builder.AppendFormat("&secondary-fixed-asset-number={0}", System.Uri.EscapeDataString(SecondaryFixedAssetNumber));
 			}
 
 			if (!string.IsNullOrEmpty(SerialNumber))
 			{
-				builder.AppendFormat("&serial-number={0}", Uri.EscapeDataString(SerialNumber));
+				builder.AppendFormat("&serial-number={0}", System.Uri.EscapeDataString(SerialNumber));
 			}
 
 			if (Value.HasValue)
@@ -352,25 +352,25 @@ namespace NorneLin.Integrations.Framework.API.Resources
 						builder.AppendFormat("&expiration={0}", ExpirationDate.ToString());
 						break;
 					case "FixedAssetNumber":
-						builder.AppendFormat("&fixed-asset-number={0}", Uri.EscapeDataString(FixedAssetNumber));
+						builder.AppendFormat("&fixed-asset-number={0}", System.Uri.EscapeDataString(FixedAssetNumber));
 						break;
 					case "Manufacturer":
-						builder.AppendFormat("&manufacturer={0}", Uri.EscapeDataString(Manufacturer));
+						builder.AppendFormat("&manufacturer={0}", System.Uri.EscapeDataString(Manufacturer));
 						break;
 					case "Model":
-						builder.AppendFormat("&model={0}", Uri.EscapeDataString(Model));
+						builder.AppendFormat("&model={0}", System.Uri.EscapeDataString(Model));
 						break;
 					case "Owner":
-						builder.AppendFormat("&owner={0}", Uri.EscapeDataString(Owner));
+						builder.AppendFormat("&owner={0}", System.Uri.EscapeDataString(Owner));
 						break;
 					case "PlacedInServiceDate":
 						builder.AppendFormat("&placed-in-service={0}", PlacedInServiceDate.ToString());
 						break;
 					case "SecondaryFixedAssetNumber":
-						builder.AppendFormat("&secondary-fixed-asset-number={0}", Uri.EscapeDataString(SecondaryFixedAssetNumber));
+						builder.AppendFormat("&secondary-fixed-asset-number={0}", System.Uri.EscapeDataString(SecondaryFixedAssetNumber));
 						break;
 					case "SerialNumber":
-						builder.AppendFormat("&serial-number={0}", Uri.EscapeDataString(SerialNumber));
+						builder.AppendFormat("&serial-number={0}", System.Uri.EscapeDataString(SerialNumber));
 						break;
 					case "Value":
 						builder.AppendFormat("&value={0}", Value.Value.ToString());
@@ -404,7 +404,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			// The target is the by-id URL plus the serializer's extension, for example
 			// ".../equipment/{id}.json". The body carries only the escaped PermanentLocation Id.
 			return connection.Post(string.Format("{0}.{1}", connection.CreateByIdUrl<Equipment>(Id), connection.Serializer.Extension),
-				string.Format("permanent-location={0}", Uri.EscapeDataString(PermanentLocation.Id)));
+				string.Format("permanent-location={0}", System.Uri.EscapeDataString(PermanentLocation.Id)));
 		}
 
 		/// <summary>

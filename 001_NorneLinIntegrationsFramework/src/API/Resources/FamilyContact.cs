@@ -128,42 +128,42 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
 			if (!string.IsNullOrEmpty(CellphoneEmail))
 			{
-				builder.AppendFormat("&cellphone-email={0}", Uri.EscapeDataString(CellphoneEmail));
+				builder.AppendFormat("&cellphone-email={0}", System.Uri.EscapeDataString(CellphoneEmail));
 			}
 			
 			// Required fields are always written. CommunicationMethod and Patient must be set,
 			// because their Ids are read.
 			builder.AppendFormat("&communication-method={0}", CommunicationMethod.Id);
 
-			builder.AppendFormat("&first-name={0}", Uri.EscapeDataString(FirstName));
+			builder.AppendFormat("&first-name={0}", System.Uri.EscapeDataString(FirstName));
 
-			builder.AppendFormat("&last-name={0}", Uri.EscapeDataString(LastName));
+			builder.AppendFormat("&last-name={0}", System.Uri.EscapeDataString(LastName));
 
 			builder.AppendFormat("&patient={0}", Patient.Id);
 
 			if (!string.IsNullOrEmpty(Email))
 			{
-				builder.AppendFormat("&email={0}", Uri.EscapeDataString(Email));
+				builder.AppendFormat("&email={0}", System.Uri.EscapeDataString(Email));
 			}
 
 			if (!string.IsNullOrEmpty(PagerNumber))
 			{
-				builder.AppendFormat("&pager-number={0}", Uri.EscapeDataString(PagerNumber));
+				builder.AppendFormat("&pager-number={0}", System.Uri.EscapeDataString(PagerNumber));
 			}
 
 			if (!string.IsNullOrEmpty(PhoneNumber))
 			{
-				builder.AppendFormat("&phone-number={0}", Uri.EscapeDataString(PhoneNumber));
+				builder.AppendFormat("&phone-number={0}", System.Uri.EscapeDataString(PhoneNumber));
 			}
 
 			if (!string.IsNullOrEmpty(PhoneNumberEmail))
 			{
-				builder.AppendFormat("&phone-number-email={0}", Uri.EscapeDataString(PhoneNumberEmail));
+				builder.AppendFormat("&phone-number-email={0}", System.Uri.EscapeDataString(PhoneNumberEmail));
 			}
 
 			if (!string.IsNullOrEmpty(Relationship))
 			{
-				builder.AppendFormat("&relationship={0}", Uri.EscapeDataString(Relationship));
+				builder.AppendFormat("&relationship={0}", System.Uri.EscapeDataString(Relationship));
 			}
 			
 			// Sensor is sent only when it is non-null and its Id is non-empty.
@@ -185,7 +185,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 				// written without empty checks.
 				if (field == "CellphoneEmail")
 				{
-					builder.AppendFormat("&cellphone-email={0}", Uri.EscapeDataString(CellphoneEmail));
+					builder.AppendFormat("&cellphone-email={0}", System.Uri.EscapeDataString(CellphoneEmail));
 				}
 				else if (field == "CommunicationMethod")
 				{
@@ -193,11 +193,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
 				}
 				else if (field == "FirstName")
 				{
-					builder.AppendFormat("&first-name={0}", Uri.EscapeDataString(FirstName));
+					builder.AppendFormat("&first-name={0}", System.Uri.EscapeDataString(FirstName));
 				}
 				else if (field == "LastName")
 				{
-					builder.AppendFormat("&last-name={0}", Uri.EscapeDataString(LastName));
+					builder.AppendFormat("&last-name={0}", System.Uri.EscapeDataString(LastName));
 				}
 				else if (field == "Patient")
 				{
@@ -205,23 +205,23 @@ namespace NorneLin.Integrations.Framework.API.Resources
 				}
 				else if (field == "Email")
 				{
-					builder.AppendFormat("&email={0}", Uri.EscapeDataString(Email));
+					builder.AppendFormat("&email={0}", System.Uri.EscapeDataString(Email));
 				}
 				else if (field == "PagerNumber")
 				{
-					builder.AppendFormat("&pager-number={0}", Uri.EscapeDataString(PagerNumber));
+					builder.AppendFormat("&pager-number={0}", System.Uri.EscapeDataString(PagerNumber));
 				}
 				else if (field == "PhoneNumber")
 				{
-					builder.AppendFormat("&phone-number={0}", Uri.EscapeDataString(PhoneNumber));
+					builder.AppendFormat("&phone-number={0}", System.Uri.EscapeDataString(PhoneNumber));
 				}
 				else if (field == "PhoneNumberEmail")
 				{
-					builder.AppendFormat("&phone-number-email={0}", Uri.EscapeDataString(PhoneNumberEmail));
+					builder.AppendFormat("&phone-number-email={0}", System.Uri.EscapeDataString(PhoneNumberEmail));
 				}
 				else if (field == "Relationship")
 				{
-					builder.AppendFormat("&relationship={0}", Uri.EscapeDataString(Relationship));
+					builder.AppendFormat("&relationship={0}", System.Uri.EscapeDataString(Relationship));
 				}
 				else if (field == "Sensor")
 				{

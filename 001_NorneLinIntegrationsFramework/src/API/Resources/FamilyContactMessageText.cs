@@ -67,7 +67,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			StringBuilder builder = new StringBuilder();
 
 			// Required fields
-			builder.AppendFormat("body={0}", Uri.EscapeDataString(Body));
+			builder.AppendFormat("body={0}", System.Uri.EscapeDataString(Body));
 			// WorkFlowApplication must be set, because its Id is always read.
 			builder.AppendFormat("&work-flow-application={0}", WorkFlowApplication.Id);
 
@@ -82,7 +82,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			{
 				if (field == "Body")
 				{
-					builder.AppendFormat("&body={0}", Uri.EscapeDataString(Body));
+					builder.AppendFormat("&body={0}", System.Uri.EscapeDataString(Body));
 				} 
 				// These are separate ifs rather than else-if, so each name is checked against both
 				// cases. Unknown names add nothing.

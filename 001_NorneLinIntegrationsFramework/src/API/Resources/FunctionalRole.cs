@@ -153,7 +153,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             var ret = new StringBuilder(base.VariableString());
             // Name is always written and escaped with no null check, so a null Name throws here
             // rather than being left out.
-            ret.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+            ret.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 
             // Reference fields are sent by Id only, and only when the Id is non-empty, so an
             // unsaved referenced object is silently left out of the body.
@@ -171,27 +171,27 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             if (!string.IsNullOrEmpty(CellphoneEmail))
             {
-                ret.AppendFormat("&cellphone-email={0}", Uri.EscapeDataString(CellphoneEmail));
+                ret.AppendFormat("&cellphone-email={0}", System.Uri.EscapeDataString(CellphoneEmail));
             }
 
             if (!string.IsNullOrEmpty(Description))
             {
-                ret.AppendFormat("&description={0}", Uri.EscapeDataString(Description));
+                ret.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
             }
 
             if (!string.IsNullOrEmpty(Email))
             {
-                ret.AppendFormat("&email={0}", Uri.EscapeDataString(Email));
+                ret.AppendFormat("&email={0}", System.Uri.EscapeDataString(Email));
             }
 
             if (!string.IsNullOrEmpty(PagerNumber))
             {
-                ret.AppendFormat("&pager-number={0}", Uri.EscapeDataString(PagerNumber));
+                ret.AppendFormat("&pager-number={0}", System.Uri.EscapeDataString(PagerNumber));
             }
 
             if (!string.IsNullOrEmpty(PhoneEmail))
             {
-                ret.AppendFormat("&phone-email={0}", Uri.EscapeDataString(PhoneEmail));
+                ret.AppendFormat("&phone-email={0}", System.Uri.EscapeDataString(PhoneEmail));
             }
 
             if (PrimaryCommunicationMethod != null && !string.IsNullOrEmpty(PrimaryCommunicationMethod.Id))
@@ -206,7 +206,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             if (!string.IsNullOrEmpty(VoceraUserID))
             {
-                ret.AppendFormat("&vocera-user-id={0}", Uri.EscapeDataString(VoceraUserID));
+                ret.AppendFormat("&vocera-user-id={0}", System.Uri.EscapeDataString(VoceraUserID));
             }
 
             return ret.ToString();
@@ -225,7 +225,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 if (prop == nameof(Name))
                 {
-                    ret.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+                    ret.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 }
                 else if (prop == nameof(PrimaryLocation))
                 {
@@ -234,27 +234,27 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 else if (prop == nameof(AssignedSensor))
                 {
                     // Unlike the full body, the sensor Id is escaped here.
-                    ret.AppendFormat("&assigned-sensor={0}", Uri.EscapeDataString(AssignedSensor.Id));
+                    ret.AppendFormat("&assigned-sensor={0}", System.Uri.EscapeDataString(AssignedSensor.Id));
                 }
                 else if (prop == nameof(CellphoneEmail))
                 {
-                    ret.AppendFormat("&cellphone-email={0}", Uri.EscapeDataString(CellphoneEmail));
+                    ret.AppendFormat("&cellphone-email={0}", System.Uri.EscapeDataString(CellphoneEmail));
                 }
                 else if (prop == nameof(Description))
                 {
-                    ret.AppendFormat("&description={0}", Uri.EscapeDataString(Description));
+                    ret.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
                 }
                 else if (prop == nameof(Email))
                 {
-                    ret.AppendFormat("&email={0}", Uri.EscapeDataString(Email));
+                    ret.AppendFormat("&email={0}", System.Uri.EscapeDataString(Email));
                 }
                 else if (prop == nameof(PagerNumber))
                 {
-                    ret.AppendFormat("&pager-number={0}", Uri.EscapeDataString(PagerNumber));
+                    ret.AppendFormat("&pager-number={0}", System.Uri.EscapeDataString(PagerNumber));
                 }
                 else if (prop == nameof(PhoneEmail))
                 {
-                    ret.AppendFormat("&phone-email={0}", Uri.EscapeDataString(PhoneEmail));
+                    ret.AppendFormat("&phone-email={0}", System.Uri.EscapeDataString(PhoneEmail));
                 }
                 else if (prop == nameof(PrimaryCommunicationMethod))
                 {
@@ -266,7 +266,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 }
                 else if (prop == nameof(VoceraUserID))
                 {
-                    ret.AppendFormat("&vocera-user-id={0}", Uri.EscapeDataString(VoceraUserID));
+                    ret.AppendFormat("&vocera-user-id={0}", System.Uri.EscapeDataString(VoceraUserID));
                 }
             }
 

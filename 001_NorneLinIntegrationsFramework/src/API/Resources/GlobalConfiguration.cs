@@ -151,7 +151,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             if (!string.IsNullOrEmpty(Theme))
             {
-                ret.AppendFormat("&theme={0}", Uri.EscapeDataString(Theme));
+                ret.AppendFormat("&theme={0}", System.Uri.EscapeDataString(Theme));
             }
 
             if (TimeFormat != null && !string.IsNullOrEmpty(TimeFormat.Id))
@@ -209,7 +209,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 }
                 else if (prop == nameof(Theme))
                 {
-                    ret.AppendFormat("&theme={0}", Uri.EscapeDataString(Theme));
+                    ret.AppendFormat("&theme={0}", System.Uri.EscapeDataString(Theme));
                 }
                 else if (prop == nameof(TimeFormat))
                 {

@@ -118,7 +118,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             if (!string.IsNullOrEmpty(Description))
             {
-                ret.AppendFormat("&description={0}", Uri.EscapeDataString(Description));
+                ret.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
             }
 
             if (Enabled.HasValue)
@@ -165,12 +165,12 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 if (prop == nameof(Name))
                 {
-                    ret.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+                    ret.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 }
 
                 if (prop == nameof(Description))
                 {
-                    ret.AppendFormat("&description={0}", Uri.EscapeDataString(Description));
+                    ret.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
                 }
 
                 if (prop == nameof(Enabled))

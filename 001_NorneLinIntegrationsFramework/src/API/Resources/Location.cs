@@ -231,7 +231,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			StringBuilder sb = new StringBuilder(base.VariableString());
 			// EscapeDataString percent-encodes reserved characters, so a name such as "A&B"
 			// becomes "A%26B" and cannot split into a second pair.
-			sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+			sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 			sb.AppendFormat("&location-level={0}", LocationLevel.Id);
 			sb.AppendFormat("&parent-location={0}", ParentLocation.Id);
 
@@ -264,11 +264,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			// values.
 			if (!String.IsNullOrEmpty(ShortName))
 			{
-				sb.AppendFormat("&short-name={0}", Uri.EscapeDataString(ShortName));
+				sb.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
 			}
 			if (!String.IsNullOrEmpty(Notes))
 			{
-				sb.AppendFormat("&notes={0}", Uri.EscapeDataString(Notes));
+				sb.AppendFormat("&notes={0}", System.Uri.EscapeDataString(Notes));
 			}
 			if (IsAlertingSuspended != null)
 			{
@@ -293,7 +293,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			{
 				if (field == "Name")
 				{
-					sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+					sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 				}
 				else if (field == "LocationLevel")
 				{
@@ -327,11 +327,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
 				}
 				else if (field == "ShortName")
 				{
-					sb.AppendFormat("&short-name={0}", Uri.EscapeDataString(ShortName));
+					sb.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
 				}
 				else if (field == "Notes")
 				{
-					sb.AppendFormat("&notes={0}", Uri.EscapeDataString(Notes));
+					sb.AppendFormat("&notes={0}", System.Uri.EscapeDataString(Notes));
 				}
 				else if (field == "IsAlertingSuspended")
 				{

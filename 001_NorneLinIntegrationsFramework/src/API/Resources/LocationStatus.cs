@@ -52,10 +52,10 @@ namespace NorneLin.Integrations.Framework.API.Resources
         internal string VariableString()
         {
             var result = new System.Text.StringBuilder();
-            result.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+            result.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
             if (!String.IsNullOrEmpty(Color))
             {
-                result.AppendFormat("&color={0}", Uri.EscapeDataString(Color));
+                result.AppendFormat("&color={0}", System.Uri.EscapeDataString(Color));
             }
             return result.ToString();
         }
@@ -71,10 +71,10 @@ namespace NorneLin.Integrations.Framework.API.Resources
             foreach (var field in fields)
             {
                 if (field == "Name")
-                    result.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+                    result.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 // Unlike the full form, Color is written here even when empty.
                 if (field == "Color")
-                    result.AppendFormat("&color={0}", Uri.EscapeDataString(Color));
+                    result.AppendFormat("&color={0}", System.Uri.EscapeDataString(Color));
             }
 
             return result.ToString();

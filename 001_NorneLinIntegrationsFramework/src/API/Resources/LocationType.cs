@@ -63,7 +63,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         internal string VariableString()
         {
             var result = new System.Text.StringBuilder();
-            result.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+            result.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
             if (IsArea != null)
             {
                 // bool.ToString gives "True" or "False" capitalized.
@@ -87,7 +87,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             foreach (var field in fields)
             {
                 if (field == "Name")
-                    result.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+                    result.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 if (field == "IsArea")
                     result.AppendFormat("&is-area={0}", IsArea.Value.ToString());
                 if (field == "Attributes")

@@ -111,7 +111,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         /// </summary>
         public async Task<BribeVexResponse> LogMessage(IApiConnection connection, string message)
         {
-            return await connection.Post($"{connection.CreateByIdUrl<LogLevel>(Id)}.{connection.Serializer.Extension}", $"message={Uri.EscapeDataString(message ?? string.Empty)}", 0);
+            return await connection.Post($"{connection.CreateByIdUrl<LogLevel>(Id)}.{connection.Serializer.Extension}", $"message={System.Uri.EscapeDataString(message ?? string.Empty)}", 0);
         }
 
         #endregion Methods - Instance Methods

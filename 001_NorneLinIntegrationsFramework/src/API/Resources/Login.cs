@@ -64,15 +64,15 @@ namespace NorneLin.Integrations.Framework.API.Resources
         {
             var result = new System.Text.StringBuilder();
 
-            result.AppendFormat("username={0}", Uri.EscapeDataString(Username));
+            result.AppendFormat("username={0}", System.Uri.EscapeDataString(Username));
             result.AppendFormat("&staff={0}", Staff.Id);
             if (!String.IsNullOrEmpty(Password))
             {
-                result.AppendFormat("&password={0}", Uri.EscapeDataString(Password));
+                result.AppendFormat("&password={0}", System.Uri.EscapeDataString(Password));
             }
             if (!String.IsNullOrEmpty(SecurityIdentifier))
             {
-                result.AppendFormat("&security-identifier={0}", Uri.EscapeDataString(SecurityIdentifier));
+                result.AppendFormat("&security-identifier={0}", System.Uri.EscapeDataString(SecurityIdentifier));
             }
 
             return result.ToString();
@@ -90,13 +90,13 @@ namespace NorneLin.Integrations.Framework.API.Resources
             foreach (var field in fields)
             {
                 if (field == "Name")
-                    result.AppendFormat("&username={0}", Uri.EscapeDataString(Username));
+                    result.AppendFormat("&username={0}", System.Uri.EscapeDataString(Username));
                 if (field == "StaffId")
                     result.AppendFormat("&staff={0}", Staff.Id);
                 if (field == "Password")
-                    result.AppendFormat("&password={0}", Uri.EscapeDataString(Password));
+                    result.AppendFormat("&password={0}", System.Uri.EscapeDataString(Password));
                 if (field == "SecurityIdentifier")
-                    result.AppendFormat("&security-identifier={0}", Uri.EscapeDataString(SecurityIdentifier));
+                    result.AppendFormat("&security-identifier={0}", System.Uri.EscapeDataString(SecurityIdentifier));
             }
 
             return result.ToString();

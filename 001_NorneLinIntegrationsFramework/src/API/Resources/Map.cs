@@ -101,7 +101,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             var result = new System.Text.StringBuilder(base.VariableString());
 
             result.AppendFormat("&image={0}", Image.Id);
-            result.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+            result.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
             if (Scale != null)
             {
                 // When Scale was set, scale, scale-x and scale-y are all sent with the same value.
@@ -144,7 +144,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 if (field == "Image")
                     result.AppendFormat("&image={0}", Image.Id);
                 if (field == "Name")
-                    result.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+                    result.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 if (field == "Scale")
                     result.AppendFormat("&scale={0}", Scale.ToString());
                 if (field == "ScaleX")

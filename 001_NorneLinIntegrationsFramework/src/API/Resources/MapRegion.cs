@@ -70,7 +70,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
          var sb = new StringBuilder();
          // Each pair is written with a leading '&', so the body always starts with '&' rather than
          // a bare key.
-         sb.AppendFormat("&coordinates={0}", Uri.EscapeDataString(Coordinates));
+         sb.AppendFormat("&coordinates={0}", System.Uri.EscapeDataString(Coordinates));
          sb.AppendFormat("&location={0}", Location.Id);
          // Map is optional: it is left out both when it is null and when it has no Id.
          if ((Map != null) && !string.IsNullOrEmpty(Map.Id))
@@ -93,7 +93,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
          {
             if (field == "Coordinates")
             {
-               sb.AppendFormat("&coordinates={0}", Uri.EscapeDataString(Coordinates));
+               sb.AppendFormat("&coordinates={0}", System.Uri.EscapeDataString(Coordinates));
             }
             if (field == "Location")
             {

@@ -55,7 +55,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
       internal string VariableString()
       {
          var sb = new StringBuilder();
-         sb.AppendFormat("body={0}", Uri.EscapeDataString(Body ?? string.Empty));
+         sb.AppendFormat("body={0}", System.Uri.EscapeDataString(Body ?? string.Empty));
 
          return sb.ToString();
       }
@@ -68,7 +68,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             // The match is case-sensitive; any other field name is ignored.
             if (field == "Body")
             {
-               sb.AppendFormat("&body={0}", Uri.EscapeDataString(Body ?? string.Empty));
+               sb.AppendFormat("&body={0}", System.Uri.EscapeDataString(Body ?? string.Empty));
             }
          }
          return sb.ToString();

@@ -136,10 +136,10 @@ namespace NorneLin.Integrations.Framework.API.Resources
       {
          var sb = new StringBuilder();
 
-         sb.AppendFormat("name={0}", Uri.EscapeDataString(Name));
+         sb.AppendFormat("name={0}", System.Uri.EscapeDataString(Name));
          // Order is always written, even when null, which formats as an empty value, "&order=".
          sb.AppendFormat("&order={0}", Order.ToString());
-         sb.AppendFormat("&short-name={0}", Uri.EscapeDataString(ShortName));
+         sb.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
          sb.AppendFormat("&work-flow-application={0}", WorkFlowApplication.Id);
          if (Capacity.HasValue)
          {
@@ -179,7 +179,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
          {
             if (field == "Name")
             {
-               sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+               sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
             }
             else if (field == "Order")
             {
@@ -187,7 +187,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             }
             else if (field == "ShortName")
             {
-               sb.AppendFormat("&short-name={0}", Uri.EscapeDataString(ShortName));
+               sb.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
             }
             else if (field == "WorkFlowApplication")
             {

@@ -104,22 +104,22 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
 			// Uri.EscapeDataString throws ArgumentNullException on null, so Name and
 			// MasterPatientIndex must be set before this is called.
-			builder.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
-			builder.AppendFormat("&master-patient-index={0}", Uri.EscapeDataString(MasterPatientIndex));
+			builder.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
+			builder.AppendFormat("&master-patient-index={0}", System.Uri.EscapeDataString(MasterPatientIndex));
 
 			if (!string.IsNullOrEmpty(FoodAllergy))
 			{
-				builder.AppendFormat("&food-allergy={0}", Uri.EscapeDataString(FoodAllergy));
+				builder.AppendFormat("&food-allergy={0}", System.Uri.EscapeDataString(FoodAllergy));
 			}
 
 			if (!string.IsNullOrEmpty(MedAllergy))
 			{
-				builder.AppendFormat("&med-allergy={0}", Uri.EscapeDataString(MedAllergy));
+				builder.AppendFormat("&med-allergy={0}", System.Uri.EscapeDataString(MedAllergy));
 			}
 
 			if (!string.IsNullOrEmpty(OtherAllergy))
 			{
-				builder.AppendFormat("&other-allergy={0}", Uri.EscapeDataString(OtherAllergy));
+				builder.AppendFormat("&other-allergy={0}", System.Uri.EscapeDataString(OtherAllergy));
 			}
 
 			ResourceAttribute.ApplyAttributesToVariableString(builder, Attributes);
@@ -166,15 +166,15 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			{
 				if (field == "FoodAllergy")
 				{
-					result.AppendFormat("&food-allergy={0}", Uri.EscapeDataString(FoodAllergy));
+					result.AppendFormat("&food-allergy={0}", System.Uri.EscapeDataString(FoodAllergy));
 				}
 				else if (field == "MedAllergy")
 				{
-					result.AppendFormat("&med-allergy={0}", Uri.EscapeDataString(MedAllergy));
+					result.AppendFormat("&med-allergy={0}", System.Uri.EscapeDataString(MedAllergy));
 				}
 				else if (field == "OtherAllergy")
 				{
-					result.AppendFormat("&other-allergy={0}", Uri.EscapeDataString(OtherAllergy));
+					result.AppendFormat("&other-allergy={0}", System.Uri.EscapeDataString(OtherAllergy));
 				}
 				else if (field == "Attributes")
 				{
@@ -186,11 +186,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
 				}
 				else if (field == "MasterPatientIndex")
 				{
-					result.AppendFormat("&master-patient-index={0}", Uri.EscapeDataString(MasterPatientIndex));
+					result.AppendFormat("&master-patient-index={0}", System.Uri.EscapeDataString(MasterPatientIndex));
 				}
 				else if (field == "Name")
 				{
-					result.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+					result.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 				}
 				else if (field == "Gender")
 				{
@@ -235,7 +235,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
 			// The index is escaped before it is placed in the path, so values containing "/" or
 			// spaces still address a single patient.
-			return DeleteById<Patient>(connection, string.Format("by-master-patient-index/{0}", Uri.EscapeDataString(masterPatientIndex)));
+			return DeleteById<Patient>(connection, string.Format("by-master-patient-index/{0}", System.Uri.EscapeDataString(masterPatientIndex)));
 		}
 
 		/// <summary>
@@ -263,7 +263,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 		{
 			if (connection.GetBribeVexVersion() < BribeVexVersions.Version47)
 			{
-				return connection.Post(string.Format("{0}customer/check-out.{1}", connection.RestUrl("1.2"), connection.Serializer.Extension), string.Format("masterPatientIndex={0}", Uri.EscapeDataString(masterPatientIndex)), 0);
+				return connection.Post(string.Format("{0}customer/check-out.{1}", connection.RestUrl("1.2"), connection.Serializer.Extension), string.Format("masterPatientIndex={0}", System.Uri.EscapeDataString(masterPatientIndex)), 0);
 			}
 			else
 			{
@@ -281,7 +281,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 		[ApiMethod("/api/2.0/rest/patients/by-master-patient-index/{master-patient-index}", ApiRequestType.Get)]
 		public static Task<BribeVexDataResponse<Patient>> LoadByMasterPatientIndex(IApiConnection connection, string masterPatientIndex, ApiCollectionConvention<Patient> convention = null)
 		{
-			return Load<Patient>(connection, string.Format("by-master-patient-index/{0}", Uri.EscapeDataString(masterPatientIndex)), convention);
+			return Load<Patient>(connection, string.Format("by-master-patient-index/{0}", System.Uri.EscapeDataString(masterPatientIndex)), convention);
 		}
 
 		/// <summary>
@@ -304,7 +304,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			// Each field name and value pair is validated against Patient's fields before the
 			// request is built.
 			ValidateFields(connection, typeof(Patient), fieldsToUpdate);
-			return UpdateById<Patient>(connection, string.Format("by-master-patient-index/{0}", Uri.EscapeDataString(masterPatientIndex)), fieldsToUpdate);
+			return UpdateById<Patient>(connection, string.Format("by-master-patient-index/{0}", System.Uri.EscapeDataString(masterPatientIndex)), fieldsToUpdate);
 		}
 
 		/// <summary>
@@ -325,7 +325,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			}
 
 			ValidateFields(connection, fieldsToUpdate.ToArray());
-			return UpdateById<Patient>(connection, string.Format("by-master-patient-index/{0}", Uri.EscapeDataString(masterPatientIndex)), fieldsToUpdate);
+			return UpdateById<Patient>(connection, string.Format("by-master-patient-index/{0}", System.Uri.EscapeDataString(masterPatientIndex)), fieldsToUpdate);
 		}
 
 		public override string ToString()

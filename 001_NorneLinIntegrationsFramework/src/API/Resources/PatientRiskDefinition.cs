@@ -36,8 +36,8 @@ namespace NorneLin.Integrations.Framework.API.Resources
 		internal override string VariableString()
 		{
 			var result = new StringBuilder();
-			result.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
-			result.AppendFormat("&short-name={0}", Uri.EscapeDataString(ShortName));
+			result.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
+			result.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
 
 			return result.ToString();
 		}
@@ -53,11 +53,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			{
 				if (field == "Name")
 				{
-					result.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+					result.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 				}
 				else if (field == "ShortName")
 				{
-					result.AppendFormat("&short-name={0}", Uri.EscapeDataString(ShortName));
+					result.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
 				}
 			}
 
@@ -66,7 +66,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			{
 				foreach (var key in ExternalReferences.Keys)
 				{
-					result.AppendFormat("&external-references.{0}={1}", Uri.EscapeDataString(key), Uri.EscapeDataString(ExternalReferences[key]));
+					result.AppendFormat("&external-references.{0}={1}", System.Uri.EscapeDataString(key), System.Uri.EscapeDataString(ExternalReferences[key]));
 				}
 			}
 

@@ -130,15 +130,15 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			}
 			if (EndDateTime > ApiDateTime.Minimum)
 			{
-				result.AppendFormat("&end-date-time={0}", Uri.EscapeDataString(EndDateTime.ToString()));
+				result.AppendFormat("&end-date-time={0}", System.Uri.EscapeDataString(EndDateTime.ToString()));
 			}
 			if (!string.IsNullOrEmpty(EndTime))
 			{
-				result.AppendFormat("&end-time={0}", Uri.EscapeDataString(EndTime));
+				result.AppendFormat("&end-time={0}", System.Uri.EscapeDataString(EndTime));
 			}
 			if (!string.IsNullOrEmpty(ExpectedDuration))
 			{
-				result.AppendFormat("&expected-duration={0}", Uri.EscapeDataString(ExpectedDuration));
+				result.AppendFormat("&expected-duration={0}", System.Uri.EscapeDataString(ExpectedDuration));
 			}
 			if ((ResourceBasic)Procedure != null)
 			{
@@ -146,19 +146,19 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			}
 			if (!string.IsNullOrEmpty(ProcedureName))
 			{
-				result.AppendFormat("&procedure-name={0}", Uri.EscapeDataString(ProcedureName));
+				result.AppendFormat("&procedure-name={0}", System.Uri.EscapeDataString(ProcedureName));
 			}
 			if (ScheduleStartDate > ApiDateTime.Minimum)
 			{
-				result.AppendFormat("&schedule-start-date={0}", Uri.EscapeDataString(ScheduleStartDate.ToString()));
+				result.AppendFormat("&schedule-start-date={0}", System.Uri.EscapeDataString(ScheduleStartDate.ToString()));
 			}
 			if (ScheduleStartTime > ApiDateTime.Minimum)
 			{
-				result.AppendFormat("&schedule-start-time={0}", Uri.EscapeDataString(ScheduleStartTime.ToString()));
+				result.AppendFormat("&schedule-start-time={0}", System.Uri.EscapeDataString(ScheduleStartTime.ToString()));
 			}
 			if (!string.IsNullOrEmpty(ScheduledDate))
 			{
-				result.AppendFormat("&scheduled-date={0}", Uri.EscapeDataString(ScheduledDate));
+				result.AppendFormat("&scheduled-date={0}", System.Uri.EscapeDataString(ScheduledDate));
 			}
 			if ((ResourceBasic)SecondaryStaffAssignment != null)
 			{
@@ -178,11 +178,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			}
 			if (StartDateTime > ApiDateTime.Minimum)
 			{
-				result.AppendFormat("&start-date-time={0}", Uri.EscapeDataString(StartDateTime.ToString()));
+				result.AppendFormat("&start-date-time={0}", System.Uri.EscapeDataString(StartDateTime.ToString()));
 			}
 			if (!string.IsNullOrEmpty(StartTime))
 			{
-				result.AppendFormat("&start-time={0}", Uri.EscapeDataString(StartTime));
+				result.AppendFormat("&start-time={0}", System.Uri.EscapeDataString(StartTime));
 			}
 			if ((ResourceBasic)WorkFlowApplication != null)
 			{
@@ -213,28 +213,28 @@ namespace NorneLin.Integrations.Framework.API.Resources
 						result.AppendFormat("&scheduled-location={0}", ScheduledLocation.Id);
 						break;
 					case "EndDateTime":
-						result.AppendFormat("&end-date-time={0}", Uri.EscapeDataString(EndDateTime.ToString()));
+						result.AppendFormat("&end-date-time={0}", System.Uri.EscapeDataString(EndDateTime.ToString()));
 						break;
 					case "EndTime":
-						result.AppendFormat("&end-time={0}", Uri.EscapeDataString(EndTime));
+						result.AppendFormat("&end-time={0}", System.Uri.EscapeDataString(EndTime));
 						break;
 					case "ExpectedDuration":
-						result.AppendFormat("&expected-duration={0}", Uri.EscapeDataString(ExpectedDuration));
+						result.AppendFormat("&expected-duration={0}", System.Uri.EscapeDataString(ExpectedDuration));
 						break;
 					case "Procedure":
 						result.AppendFormat("&procedure={0}", Procedure.Id);
 						break;
 					case "ProcedureName":
-						result.AppendFormat("&procedure-name={0}", Uri.EscapeDataString(ProcedureName));
+						result.AppendFormat("&procedure-name={0}", System.Uri.EscapeDataString(ProcedureName));
 						break;
 					case "ScheduleStartDate":
-						result.AppendFormat("&schedule-start-date={0}", Uri.EscapeDataString(ScheduleStartDate.ToString()));
+						result.AppendFormat("&schedule-start-date={0}", System.Uri.EscapeDataString(ScheduleStartDate.ToString()));
 						break;
 					case "ScheduleStartTime":
-						result.AppendFormat("&schedule-start-time={0}", Uri.EscapeDataString(ScheduleStartTime.ToString()));
+						result.AppendFormat("&schedule-start-time={0}", System.Uri.EscapeDataString(ScheduleStartTime.ToString()));
 						break;
 					case "ScheduledDate":
-						result.AppendFormat("&scheduled-date={0}", Uri.EscapeDataString(ScheduledDate));
+						result.AppendFormat("&scheduled-date={0}", System.Uri.EscapeDataString(ScheduledDate));
 						break;
 					case "SecondaryStaffAssignment":
 						result.AppendFormat("&secondary-staff-assignment={0}", SecondaryStaffAssignment.Id);
@@ -249,10 +249,10 @@ namespace NorneLin.Integrations.Framework.API.Resources
 						result.AppendFormat("&staff-assignment={0}", StaffAssignment.Id);
 						break;
 					case "StartDateTime":
-						result.AppendFormat("&start-date-time={0}", Uri.EscapeDataString(StartDateTime.ToString()));
+						result.AppendFormat("&start-date-time={0}", System.Uri.EscapeDataString(StartDateTime.ToString()));
 						break;
 					case "StartTime":
-						result.AppendFormat("&start-time={0}", Uri.EscapeDataString(StartTime));
+						result.AppendFormat("&start-time={0}", System.Uri.EscapeDataString(StartTime));
 						break;
 					case "WorkFlowApplication":
 						result.AppendFormat("&work-flow-application={0}", WorkFlowApplication.Id);

@@ -148,9 +148,9 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             // The identifier is escaped so that reserved characters such as '&' or '=' cannot
             // split the body into extra fields.
-            sb.AppendFormat("&status={0}", Uri.EscapeDataString(Status.Id));
+            sb.AppendFormat("&status={0}", System.Uri.EscapeDataString(Status.Id));
 
-            sb.AppendFormat("&type={0}", Uri.EscapeDataString(Type.Id));
+            sb.AppendFormat("&type={0}", System.Uri.EscapeDataString(Type.Id));
 
             if (FamilyViewId.HasValue)
             {
@@ -165,7 +165,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 sb.AppendFormat("&confidential={0}", Confidential.Value.ToString());
             }
 
-            sb.AppendFormat("&patient={0}", Uri.EscapeDataString(Patient.Id));
+            sb.AppendFormat("&patient={0}", System.Uri.EscapeDataString(Patient.Id));
 
             // A date that is null or not after ApiDateTime.Minimum counts as unset and is left
             // out, so such a value cannot clear the start date.
@@ -183,7 +183,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             // clear the field.
             if (!string.IsNullOrEmpty(PatientAccountNumber))
             {
-                sb.AppendFormat("&patient-account-number={0}", Uri.EscapeDataString(PatientAccountNumber));
+                sb.AppendFormat("&patient-account-number={0}", System.Uri.EscapeDataString(PatientAccountNumber));
             }
 
             // Each risk is sent as its own repeated key, for example
@@ -213,11 +213,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 if (field == "Status")
                 {
-                    sb.AppendFormat("&status={0}", Uri.EscapeDataString(Status.Id));
+                    sb.AppendFormat("&status={0}", System.Uri.EscapeDataString(Status.Id));
                 }
                 else if (field == "Type")
                 {
-                    sb.AppendFormat("&type={0}", Uri.EscapeDataString(Type.Id));
+                    sb.AppendFormat("&type={0}", System.Uri.EscapeDataString(Type.Id));
                 }
                 else if (field == "FamilyViewId")
                 {
@@ -248,7 +248,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 {
                     // A null account number makes Uri.EscapeDataString throw
                     // ArgumentNullException.
-                    sb.AppendFormat("&patient-account-number={0}", Uri.EscapeDataString(PatientAccountNumber));
+                    sb.AppendFormat("&patient-account-number={0}", System.Uri.EscapeDataString(PatientAccountNumber));
                 }
                 else if (field == "Risks")
                 {
@@ -289,16 +289,16 @@ namespace NorneLin.Integrations.Framework.API.Resources
             get
             {
                 StringBuilder sb = new StringBuilder();
-                sb.AppendFormat("name={0}", Uri.EscapeDataString(Name));
-                sb.AppendFormat("&masterPatientIndex={0}", Uri.EscapeDataString(Patient.MasterPatientIndex));
-                sb.AppendFormat("&encounterStatusId={0}", Uri.EscapeDataString(Status.Id));
-                sb.AppendFormat("&encounterTypeId={0}", Uri.EscapeDataString(Type.Id));
-                sb.AppendFormat("&shortName={0}", Uri.EscapeDataString(ShortName));
+                sb.AppendFormat("name={0}", System.Uri.EscapeDataString(Name));
+                sb.AppendFormat("&masterPatientIndex={0}", System.Uri.EscapeDataString(Patient.MasterPatientIndex));
+                sb.AppendFormat("&encounterStatusId={0}", System.Uri.EscapeDataString(Status.Id));
+                sb.AppendFormat("&encounterTypeId={0}", System.Uri.EscapeDataString(Type.Id));
+                sb.AppendFormat("&shortName={0}", System.Uri.EscapeDataString(ShortName));
                 // Notes is dereferenced without a null check, so a null Notes throws here. Empty
                 // notes are left out.
                 if (Notes.Length > 0)
                 {
-                    sb.AppendFormat("&notes={0}", Uri.EscapeDataString(Notes));
+                    sb.AppendFormat("&notes={0}", System.Uri.EscapeDataString(Notes));
                 }
 
                 return sb.ToString();
@@ -313,7 +313,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             get
             {
                 StringBuilder sb = new StringBuilder();
-                sb.AppendFormat("masterPatientIndex={0}", Uri.EscapeDataString(Patient.MasterPatientIndex));
+                sb.AppendFormat("masterPatientIndex={0}", System.Uri.EscapeDataString(Patient.MasterPatientIndex));
 
                 return sb.ToString();
             }

@@ -38,7 +38,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             // The value is escaped but the secure flag is not. The flag is sent as "True" or
             // "False", for example "value=a%20b&secure=False". A null value throws
             // ArgumentNullException.
-            return "value=" + Uri.EscapeDataString(value) + "&secure=" + isSecure.ToString();
+            return "value=" + System.Uri.EscapeDataString(value) + "&secure=" + isSecure.ToString();
         }
 
         /// <summary>

@@ -141,7 +141,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 // Only the company name is escaped, because it is free text that may hold '&', '='
                 // or spaces.
-                builder.AppendFormat("&rental-company-name={0}", Uri.EscapeDataString(RentalCompanyName));
+                builder.AppendFormat("&rental-company-name={0}", System.Uri.EscapeDataString(RentalCompanyName));
             }
             if (Start != null && Start > ApiDateTime.Minimum)
             {
@@ -194,7 +194,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 }
                 else if (field == "RentalCompanyName")
                 {
-                    builder.AppendFormat("&rental-company-name={0}", Uri.EscapeDataString(RentalCompanyName));
+                    builder.AppendFormat("&rental-company-name={0}", System.Uri.EscapeDataString(RentalCompanyName));
                 }
                 else if (field == "Start")
                 {

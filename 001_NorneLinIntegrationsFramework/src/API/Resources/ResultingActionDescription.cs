@@ -89,7 +89,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             // into the form body.
             return connection.Post(
                 string.Format("{0}/update-attribute/{1}.{2}", connection.CreateByIdUrl<ResultingActionDescription>(Id), attributeName, connection.Serializer.Extension),
-                string.Format("value={0}", Uri.EscapeDataString(value)));
+                string.Format("value={0}", System.Uri.EscapeDataString(value)));
         }
 
         string IUpdatable.VariableString()
@@ -110,7 +110,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         internal string VariableString()
         {
             StringBuilder builder = new StringBuilder();
-            builder.AppendFormat("name={0}", Uri.EscapeDataString(Name));
+            builder.AppendFormat("name={0}", System.Uri.EscapeDataString(Name));
             builder.AppendFormat("&resulting-action-definition={0}", ResultingActionDefinition.Id);
             builder.Append(ResultingActionDescriptionAttributes.ToApiAddString("resulting-action-description-attributes"));
             builder.AppendFormat("&rule-description={0}", RuleDescription.Id);
@@ -132,7 +132,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 if(field == "Name")
                 {
-                    builder.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+                    builder.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 }
 
                 if (field == "resulting-action-definition")

@@ -56,7 +56,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             // Path holds a '/' ("history/round-assignments"), so this gives
             // ".../history/round-assignments/{Id}/close.{ext}".
             return connection.Post(connection.RestUrl(typeof(RoundAssignmentHistory)) + Path + "/" + Id + "/close." + connection.Serializer.Extension,
-                endTime != null ? "end-time=" + Uri.EscapeDataString(endTime.ToString()) : string.Empty);
+                endTime != null ? "end-time=" + System.Uri.EscapeDataString(endTime.ToString()) : string.Empty);
         }
 
         /// <summary>
@@ -100,13 +100,13 @@ namespace NorneLin.Integrations.Framework.API.Resources
         internal string VariableString()
         {
             StringBuilder builder = new StringBuilder();
-            builder.AppendFormat("&rounder={0}", Uri.EscapeDataString(RounderStaff.Id));
-            builder.AppendFormat("&patient-visit={0}", Uri.EscapeDataString(AssignedPatient.Id));
-            builder.AppendFormat("&start-time={0}", Uri.EscapeDataString(StartTime.ToString()));
+            builder.AppendFormat("&rounder={0}", System.Uri.EscapeDataString(RounderStaff.Id));
+            builder.AppendFormat("&patient-visit={0}", System.Uri.EscapeDataString(AssignedPatient.Id));
+            builder.AppendFormat("&start-time={0}", System.Uri.EscapeDataString(StartTime.ToString()));
             // An EndTime that holds DateTime.MinValue counts as unset.
             if(EndTime != null && EndTime.DateTime != DateTime.MinValue)
             {
-                builder.AppendFormat("&end-time={0}", Uri.EscapeDataString(EndTime.ToString()));
+                builder.AppendFormat("&end-time={0}", System.Uri.EscapeDataString(EndTime.ToString()));
             }
             if(RoundType?.Id != null)
             {
@@ -126,19 +126,19 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 if(field == "RounderStaff")
                 {
-                    builder.AppendFormat("&rounder={0}", Uri.EscapeDataString(RounderStaff.Id));
+                    builder.AppendFormat("&rounder={0}", System.Uri.EscapeDataString(RounderStaff.Id));
                 }
                 if(field == "AssignedPatient")
                 {
-                    builder.AppendFormat("&patient-visit={0}", Uri.EscapeDataString(AssignedPatient.Id));
+                    builder.AppendFormat("&patient-visit={0}", System.Uri.EscapeDataString(AssignedPatient.Id));
                 }
                 if(field == "StartTime")
                 {
-                    builder.AppendFormat("&start-time={0}", Uri.EscapeDataString(StartTime.ToString()));
+                    builder.AppendFormat("&start-time={0}", System.Uri.EscapeDataString(StartTime.ToString()));
                 }
                 if(field == "EndTime")
                 {
-                    builder.AppendFormat("&end-time={0}", Uri.EscapeDataString(EndTime.ToString()));
+                    builder.AppendFormat("&end-time={0}", System.Uri.EscapeDataString(EndTime.ToString()));
                 }
                 if(field == "RoundType")
                 {

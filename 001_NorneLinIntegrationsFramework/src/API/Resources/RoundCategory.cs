@@ -53,8 +53,8 @@ namespace NorneLin.Integrations.Framework.API.Resources
         internal string VariableString()
         {
             StringBuilder builder = new StringBuilder();
-            builder.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
-            builder.AppendFormat("&logical-key={0}", Uri.EscapeDataString(LogicalKey));
+            builder.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
+            builder.AppendFormat("&logical-key={0}", System.Uri.EscapeDataString(LogicalKey));
             return builder.ToString();
         }
 
@@ -68,11 +68,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 if (field == "Name")
                 {
-                    builder.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+                    builder.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 }
                 if (field == "LogicalKey")
                 {
-                    builder.AppendFormat("&logical-key={0}", Uri.EscapeDataString(LogicalKey));
+                    builder.AppendFormat("&logical-key={0}", System.Uri.EscapeDataString(LogicalKey));
                 }
             }
             return builder.ToString();

@@ -42,8 +42,8 @@ namespace NorneLin.Integrations.Framework.API.Resources
         internal string VariableString()
         {
             StringBuilder builder = new StringBuilder();
-            builder.AppendFormat("&description={0}", Uri.EscapeDataString(Description));
-            builder.AppendFormat("&round-discrepancy-category={0}", Uri.EscapeDataString(Category.Id));
+            builder.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
+            builder.AppendFormat("&round-discrepancy-category={0}", System.Uri.EscapeDataString(Category.Id));
             return builder.ToString();
         }
 
@@ -57,11 +57,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 if (field == "Description")
                 {
-                    builder.AppendFormat("&description={0}", Uri.EscapeDataString(Description));
+                    builder.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
                 }
                 if (field == "Category")
                 {
-                    builder.AppendFormat("&round-discrepancy-category={0}", Uri.EscapeDataString(Category.Id));
+                    builder.AppendFormat("&round-discrepancy-category={0}", System.Uri.EscapeDataString(Category.Id));
                 }
             }
             return builder.ToString();

@@ -292,10 +292,10 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			StringBuilder sb = new StringBuilder();
 			// Ids and times are escaped with Uri.EscapeDataString. Location ids below are written
 			// unescaped.
-			sb.AppendFormat("&staff={0}", Uri.EscapeDataString(StaffRounder.Id));
-			sb.AppendFormat("&patient-visit={0}", Uri.EscapeDataString(PatientVisitObserved.Id));
-			sb.AppendFormat("&round-entry-start-time={0}", Uri.EscapeDataString(RoundStartTime.ToString()));
-			sb.AppendFormat("&round-entry-end-time={0}", Uri.EscapeDataString(RoundEndTime.ToString()));
+			sb.AppendFormat("&staff={0}", System.Uri.EscapeDataString(StaffRounder.Id));
+			sb.AppendFormat("&patient-visit={0}", System.Uri.EscapeDataString(PatientVisitObserved.Id));
+			sb.AppendFormat("&round-entry-start-time={0}", System.Uri.EscapeDataString(RoundStartTime.ToString()));
+			sb.AppendFormat("&round-entry-end-time={0}", System.Uri.EscapeDataString(RoundEndTime.ToString()));
 			// The frequency is an int, so it is always sent, and 0 goes out as "0".
 			sb.AppendFormat("&round-frequency-minutes={0}", RoundFrequencyMinutes.ToString());
 			sb.AppendFormat("&round-location={0}", RoundLocation.Id);
@@ -308,7 +308,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			if (ProximityRSSI != null) { sb.AppendFormat("&proximity-rssi={0}", ProximityRSSI.ToString()); }
 			// Empty notes are skipped just like null notes, so this method cannot clear existing
 			// notes.
-			if (!string.IsNullOrEmpty(Notes)) { sb.AppendFormat("&notes={0}", Uri.EscapeDataString(Notes)); }
+			if (!string.IsNullOrEmpty(Notes)) { sb.AppendFormat("&notes={0}", System.Uri.EscapeDataString(Notes)); }
 			// Lists are sent only when they hold at least one item, so an empty list leaves the
 			// server's list unchanged.
 			if (RoundDiscrepancies?.Count > 0) { sb.Append(RoundDiscrepancies.ToApiAddString("round-discrepancies")); }
@@ -333,13 +333,13 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			{
 				switch (field)
 				{
-					case "StaffRounder": sb.AppendFormat("&staff={0}", Uri.EscapeDataString(StaffRounder.Id)); break;
-					case "PatientVisitObserved": sb.AppendFormat("&patient-visit={0}", Uri.EscapeDataString(PatientVisitObserved.Id)); break;
+					case "StaffRounder": sb.AppendFormat("&staff={0}", System.Uri.EscapeDataString(StaffRounder.Id)); break;
+					case "PatientVisitObserved": sb.AppendFormat("&patient-visit={0}", System.Uri.EscapeDataString(PatientVisitObserved.Id)); break;
 					// This key is not escaped here, while the staff and patient-visit ids above
 					// are.
 					case "PatientVisitType": sb.AppendFormat("&patient-visit-type={0}", PatientVisitType.Id); break;
-					case "RoundStartTime": sb.AppendFormat("&round-entry-start-time={0}", Uri.EscapeDataString(RoundStartTime.ToString())); break;
-					case "RoundEndTime": sb.AppendFormat("&round-entry-end-time={0}", Uri.EscapeDataString(RoundEndTime.ToString())); break;
+					case "RoundStartTime": sb.AppendFormat("&round-entry-start-time={0}", System.Uri.EscapeDataString(RoundStartTime.ToString())); break;
+					case "RoundEndTime": sb.AppendFormat("&round-entry-end-time={0}", System.Uri.EscapeDataString(RoundEndTime.ToString())); break;
 					case "RoundFrequencyMinutes": sb.AppendFormat("&round-frequency-minutes={0}", RoundFrequencyMinutes.ToString()); break;
 					case "RoundLocation": sb.AppendFormat("&round-location={0}", RoundLocation.Id); break;
 					case "PatientLocation": sb.AppendFormat("&patient-visit-rtls-location={0}", PatientLocation.Id); break;
@@ -349,7 +349,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 					// The nullable's ToString() writes an empty value when the RSSI is null,
 					// without throwing.
 					case "ProximityRSSI": sb.AppendFormat("&proximity-rssi={0}", ProximityRSSI.ToString()); break;
-					case "Notes": sb.AppendFormat("&notes={0}", Uri.EscapeDataString(Notes)); break;
+					case "Notes": sb.AppendFormat("&notes={0}", System.Uri.EscapeDataString(Notes)); break;
 					case "RoundDiscrepancies": sb.Append(RoundDiscrepancies.ToApiAddString("round-discrepancies")); break;
 					case "RoundObservations": sb.Append(RoundObservations.ToApiAddString("round-observations")); break;
 					case "RoundFindings": sb.Append(RoundFindings.ToApiAddString("round-findings")); break;

@@ -80,7 +80,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 		internal new string VariableString()
 		{
 			StringBuilder sb = new StringBuilder();
-			if (!string.IsNullOrEmpty(Name)) { sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name)); }
+			if (!string.IsNullOrEmpty(Name)) { sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name)); }
 			if (ExpectedIntervalConfiguredDuration != null) { sb.AppendFormat("&expected-interval-configured-duration={0}", ExpectedIntervalConfiguredDuration.Value.ToString()); }
 			// Unit strings are sent without escaping, unlike Name.
 			if (!string.IsNullOrEmpty(ExpectedIntervalConfiguredUnit)) { sb.AppendFormat("&expected-interval-configured-unit={0}", ExpectedIntervalConfiguredUnit); }
@@ -100,7 +100,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			StringBuilder sb = new StringBuilder();
 			foreach (var field in fields)
 			{
-				if (field == "Name") { sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name)); }
+				if (field == "Name") { sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name)); }
 				if (field == "ExpectedIntervalConfiguredDuration") { sb.AppendFormat("&expected-interval-configured-duration={0}", ExpectedIntervalConfiguredDuration.Value.ToString()); }
 				if (field == "ExpectedIntervalConfiguredUnit") { sb.AppendFormat("&expected-interval-configured-unit={0}", ExpectedIntervalConfiguredUnit); }
 				if (field == "RoundType") { sb.AppendFormat("&round-type={0}", RoundType?.Id); }

@@ -69,7 +69,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 		public Task<BribeVexResponse> Close(IApiConnection connection, ApiDateTime endTime = null)
 		{
 			// Without an end time, the post body is empty and the end time is left to the server.
-			return connection.Post(connection.RestUrl(typeof(RoundIntervalEntityHistory)) + RoundIntervalEntityHistory.Path + "/" + Id + "/close." + connection.Serializer.Extension, (endTime != null ? "end-time=" + Uri.EscapeDataString(endTime.ToString()) : string.Empty));
+			return connection.Post(connection.RestUrl(typeof(RoundIntervalEntityHistory)) + RoundIntervalEntityHistory.Path + "/" + Id + "/close." + connection.Serializer.Extension, (endTime != null ? "end-time=" + System.Uri.EscapeDataString(endTime.ToString()) : string.Empty));
 		}
 
 		#endregion
@@ -95,10 +95,10 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			StringBuilder sb = new StringBuilder();
 			sb.AppendFormat("&entity={0}", this.Entity.Id);
 			sb.AppendFormat("&round-interval={0}", this.RoundInterval.Id);
-			sb.AppendFormat("&start-time={0}", Uri.EscapeDataString(this.StartTime.ToString()));
+			sb.AppendFormat("&start-time={0}", System.Uri.EscapeDataString(this.StartTime.ToString()));
 			// An EndTime holding DateTime.MinValue counts as unset, so the end-time field is left
 			// out.
-			if (EndTime != null && EndTime.DateTime != DateTime.MinValue) { sb.AppendFormat("&end-time={0}", Uri.EscapeDataString(EndTime.ToString())); }
+			if (EndTime != null && EndTime.DateTime != DateTime.MinValue) { sb.AppendFormat("&end-time={0}", System.Uri.EscapeDataString(EndTime.ToString())); }
 
 			return sb.ToString();
 		}
@@ -112,10 +112,10 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			StringBuilder sb = new StringBuilder();
 			foreach (var field in fields)
 			{
-				if (field == "Entity") { sb.AppendFormat("&entity={0}", Uri.EscapeDataString(this.Entity.Id)); }
-				if (field == "RoundInterval") { sb.AppendFormat("&round-interval={0}", Uri.EscapeDataString(this.RoundInterval.Id)); }
-				if (field == "StartTime") { sb.AppendFormat("&start-time={0}", Uri.EscapeDataString(this.StartTime.ToString())); }
-				if (field == "EndTime") { sb.AppendFormat("&end-time={0}", Uri.EscapeDataString(this.EndTime.ToString())); }
+				if (field == "Entity") { sb.AppendFormat("&entity={0}", System.Uri.EscapeDataString(this.Entity.Id)); }
+				if (field == "RoundInterval") { sb.AppendFormat("&round-interval={0}", System.Uri.EscapeDataString(this.RoundInterval.Id)); }
+				if (field == "StartTime") { sb.AppendFormat("&start-time={0}", System.Uri.EscapeDataString(this.StartTime.ToString())); }
+				if (field == "EndTime") { sb.AppendFormat("&end-time={0}", System.Uri.EscapeDataString(this.EndTime.ToString())); }
 			}
 
 			return sb.ToString();

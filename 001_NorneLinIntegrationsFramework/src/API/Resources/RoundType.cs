@@ -91,7 +91,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 		{
 			StringBuilder sb = new StringBuilder();
 			// Name is always written, and a null Name throws from EscapeDataString.
-			sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+			sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 			// Lists are sent only when non-empty, so an empty list here cannot clear the server's
 			// associations.
 			if (Departments?.Count > 0) { sb.Append(Departments.ToApiAddString("departments")); }
@@ -109,7 +109,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			foreach (var field in fields)
 			{
 				// Named list fields are written without null checks, and a null list throws.
-				if (field == "Name") { sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name)); }
+				if (field == "Name") { sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name)); }
 				if (field == "Departments") { sb.Append(Departments.ToApiAddString("departments")); }
 				if (field == "RoundCategory") { sb.AppendFormat("&round-category={0}", RoundCategory?.Id); }
 				if (field == "RoundDiscrepancies") { sb.Append(RoundDiscrepancies.ToApiAddString("round-discrepancies")); }

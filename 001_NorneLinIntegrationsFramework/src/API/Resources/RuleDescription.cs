@@ -1,6 +1,3 @@
-using BribeVex.Base;
-using BribeVex.Base.Attributes;
-using BribeVex.Base.Interfaces;
 using System;
 using System.Text;
 
@@ -146,7 +143,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         {
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat("location={0}", Location.Id);
-            sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+            sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
             sb.AppendFormat("&rule-definition={0}", RuleDefinition.Id);
             foreach (RuleDescriptionAttribute rda in RuleDescriptionAttributes)
             {
@@ -158,11 +155,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
             // A null or empty time is left out rather than sent blank.
             if (!string.IsNullOrEmpty(EndTime))
             {
-                sb.AppendFormat("&end-time={0}", Uri.EscapeDataString(EndTime));
+                sb.AppendFormat("&end-time={0}", System.Uri.EscapeDataString(EndTime));
             }
             if (!string.IsNullOrEmpty(StartTime))
             {
-                sb.AppendFormat("&start-time={0}", Uri.EscapeDataString(StartTime));
+                sb.AppendFormat("&start-time={0}", System.Uri.EscapeDataString(StartTime));
             }
             if (IsSystemManaged != null)
             {
@@ -199,7 +196,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 }
                 else if (field == "Name")
                 {
-                    sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+                    sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 }
                 else if (field == "rule-definition")
                 {
@@ -221,11 +218,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
                     // Unlike the full string, nothing here checks for a value. EscapeDataString
                     // throws on a null time, and .Value throws on a null flag, so request these
                     // fields only when they are set.
-                    sb.AppendFormat("&end-time={0}", Uri.EscapeDataString(EndTime));
+                    sb.AppendFormat("&end-time={0}", System.Uri.EscapeDataString(EndTime));
                 }
                 else if (field == "start-time")
                 {
-                    sb.AppendFormat("&start-time={0}", Uri.EscapeDataString(StartTime));
+                    sb.AppendFormat("&start-time={0}", System.Uri.EscapeDataString(StartTime));
                 }
                 else if (field == "is-system-managed")
                 {

@@ -51,7 +51,7 @@ namespace NorneLin.Integrations.Framework.API.Resources {
         staff.ValidateId();
 
       // Ids are escaped so that '&' or '=' inside an id cannot split or add form fields.
-      var input = string.Join("&", staffMembers.Select(s => $"staff={Uri.EscapeDataString(s.Id)}"));
+      var input = string.Join("&", staffMembers.Select(s => $"staff={System.Uri.EscapeDataString(s.Id)}"));
 
       return connection.Post($"{connection.CreateByIdUrl<SecurityRole>(Id)}/assign-to-staff.{connection.Serializer.Extension}", input);
     }
@@ -67,7 +67,7 @@ namespace NorneLin.Integrations.Framework.API.Resources {
       foreach (var staff in staffMembers)
         staff.ValidateId();
 
-      var input = string.Join("&", staffMembers.Select(s => $"staff={Uri.EscapeDataString(s.Id)}"));
+      var input = string.Join("&", staffMembers.Select(s => $"staff={System.Uri.EscapeDataString(s.Id)}"));
 
       return connection.Post($"{connection.CreateByIdUrl<SecurityRole>(Id)}/remove-from-staff.{connection.Serializer.Extension}", input);
     }

@@ -86,20 +86,20 @@ namespace NorneLin.Integrations.Framework.API.Resources {
       var sb = new StringBuilder(base.VariableString());
       // No leading '&' here, so the base string is expected to end ready for the next pair or be
       // empty.
-      sb.AppendFormat("label={0}", Uri.EscapeDataString(Label));
-      sb.AppendFormat("&provider={0}", Uri.EscapeDataString(Provider));
+      sb.AppendFormat("label={0}", System.Uri.EscapeDataString(Label));
+      sb.AppendFormat("&provider={0}", System.Uri.EscapeDataString(Provider));
       if ((String.IsNullOrEmpty(AttachedEntity?.Id)) == false)
-        sb.AppendFormat("&entity-attached-to={0}", Uri.EscapeDataString(AttachedEntity.Id));
+        sb.AppendFormat("&entity-attached-to={0}", System.Uri.EscapeDataString(AttachedEntity.Id));
       if ((String.IsNullOrEmpty(LocationAttachedTo?.Id)) == false)
-        sb.AppendFormat("&location-attached-to={0}", Uri.EscapeDataString(LocationAttachedTo.Id));
+        sb.AppendFormat("&location-attached-to={0}", System.Uri.EscapeDataString(LocationAttachedTo.Id));
       if (LastLowBatteryReport > ApiDateTime.Minimum)
         sb.AppendFormat("&last-low-battery-report={0}", LastLowBatteryReport.ToString());
       if (!string.IsNullOrEmpty(BatteryState?.Id))
-        sb.AppendFormat("&battery-state={0}", Uri.EscapeDataString(BatteryState.Id));
+        sb.AppendFormat("&battery-state={0}", System.Uri.EscapeDataString(BatteryState.Id));
       if (DateEnteredBatteryState > ApiDateTime.Minimum)
         sb.AppendFormat("&date-entered-battery-state={0}", DateEnteredBatteryState.ToString());
       if (!string.IsNullOrEmpty(ProbeState?.Id))
-        sb.AppendFormat("&probe-state={0}", Uri.EscapeDataString(ProbeState.Id));
+        sb.AppendFormat("&probe-state={0}", System.Uri.EscapeDataString(ProbeState.Id));
       if (DateEnteredProbeState > ApiDateTime.Minimum)
         sb.AppendFormat("&date-entered-probe-state={0}", DateEnteredProbeState.ToString());
       if (!String.IsNullOrEmpty(LastSensedLocation?.Id))
@@ -115,10 +115,10 @@ namespace NorneLin.Integrations.Framework.API.Resources {
       var sb = new StringBuilder(base.VariableString(fields));
       foreach (var field in fields) {
         if (field == "Label") {
-          sb.AppendFormat("&label={0}", Uri.EscapeDataString(Label));
+          sb.AppendFormat("&label={0}", System.Uri.EscapeDataString(Label));
         }
         else if (field == "Provider") {
-          sb.AppendFormat("&provider={0}", Uri.EscapeDataString(Provider));
+          sb.AppendFormat("&provider={0}", System.Uri.EscapeDataString(Provider));
         }
         else if (field == "AttachedEntity") {
           // Throws NullReferenceException if AttachedEntity is null when this field is requested;
@@ -164,7 +164,7 @@ namespace NorneLin.Integrations.Framework.API.Resources {
     {
         var version = connection.GetBribeVexVersion();
         var date = new ApiDateTime(dateTime) { BribeVexVersion = version };
-        return connection.Post($"{connection.CreateByKeyUrl<Sensor>(keyName, keyValue)}/button-press.{connection.Serializer.Extension}", $"button={buttonToPress}&date-pressed={Uri.EscapeDataString(date.ToString())}");
+        return connection.Post($"{connection.CreateByKeyUrl<Sensor>(keyName, keyValue)}/button-press.{connection.Serializer.Extension}", $"button={buttonToPress}&date-pressed={System.Uri.EscapeDataString(date.ToString())}");
     }
 
     /// <summary>
@@ -175,7 +175,7 @@ namespace NorneLin.Integrations.Framework.API.Resources {
     {
         var version = connection.GetBribeVexVersion();
         var date = new ApiDateTime(dateTime) { BribeVexVersion = version };
-        return connection.Post($"{connection.CreateByIdUrl<Sensor>(this.Id)}/button-press.{connection.Serializer.Extension}", $"button={buttonToPress}&date-pressed={Uri.EscapeDataString(date.ToString())}");
+        return connection.Post($"{connection.CreateByIdUrl<Sensor>(this.Id)}/button-press.{connection.Serializer.Extension}", $"button={buttonToPress}&date-pressed={System.Uri.EscapeDataString(date.ToString())}");
     }
 
     /// <summary>
@@ -186,14 +186,14 @@ namespace NorneLin.Integrations.Framework.API.Resources {
     {
         var version = connection.GetBribeVexVersion();
         var date = new ApiDateTime(dateTime) { BribeVexVersion = version };
-        return connection.Post($"{connection.CreateByKeyUrl<Sensor>(keyName, keyValue)}/low-battery.{connection.Serializer.Extension}", $"event-date={Uri.EscapeDataString(date.ToString())}");
+        return connection.Post($"{connection.CreateByKeyUrl<Sensor>(keyName, keyValue)}/low-battery.{connection.Serializer.Extension}", $"event-date={System.Uri.EscapeDataString(date.ToString())}");
     }
 
     public Task<BribeVexResponse> SendBatteryLow(IApiConnection connection, DateTime dateTime)
     {
         var version = connection.GetBribeVexVersion();
         var date = new ApiDateTime(dateTime) { BribeVexVersion = version };
-        return connection.Post($"{connection.CreateByIdUrl<Sensor>(this.Id)}/low-battery.{connection.Serializer.Extension}", $"event-date={Uri.EscapeDataString(date.ToString())}");
+        return connection.Post($"{connection.CreateByIdUrl<Sensor>(this.Id)}/low-battery.{connection.Serializer.Extension}", $"event-date={System.Uri.EscapeDataString(date.ToString())}");
     }
 
     /// <summary>

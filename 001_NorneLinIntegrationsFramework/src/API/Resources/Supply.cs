@@ -149,7 +149,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 // Escaped because a serial number is free text and may contain '&', '=' or spaces
                 // that would break the query.
-                vStr.Append($"&serial-number={Uri.EscapeDataString(SerialNumber)}");
+                vStr.Append($"&serial-number={System.Uri.EscapeDataString(SerialNumber)}");
             }
             if (IsAlertingSuspended.HasValue)
             {
@@ -189,7 +189,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 }
                 if (f == $"{nameof(SerialNumber)}")
                 {
-                    vStr.Append($"&serial-number={Uri.EscapeDataString(SerialNumber)}");
+                    vStr.Append($"&serial-number={System.Uri.EscapeDataString(SerialNumber)}");
                 }
                 if (f == $"{nameof(IsAlertingSuspended)}")
                 {

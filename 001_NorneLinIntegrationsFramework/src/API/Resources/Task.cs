@@ -1,4 +1,3 @@
-using NorneLin.Integrations.Framework.Sdk;
 using System;
 using System.Text;
 using System.Threading.Tasks;
@@ -156,7 +155,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             if (ScheduleAudio != null && !string.IsNullOrEmpty(ScheduleAudio.Id)) { sb.AppendFormat("&schedule-audio={0}", ScheduleAudio.Id); }
             // The Length check adds nothing beyond IsNullOrEmpty; either way an empty note is not
             // sent.
-            if (!string.IsNullOrEmpty(ScheduleNotes) && ScheduleNotes.Length > 0) { sb.AppendFormat("&schedule-notes={0}", Uri.EscapeDataString(ScheduleNotes)); }
+            if (!string.IsNullOrEmpty(ScheduleNotes) && ScheduleNotes.Length > 0) { sb.AppendFormat("&schedule-notes={0}", System.Uri.EscapeDataString(ScheduleNotes)); }
             if (Status != null && !string.IsNullOrEmpty(Status.Id)) { sb.AppendFormat("&status={0}", Status.Id); }
 
             return sb.ToString();
@@ -177,7 +176,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 if (field == "Scheduled") { sb.AppendFormat("&scheduled={0}", Scheduled.ToString()); }
                 if (field == "TaskDefinition") { sb.AppendFormat("&task-definition={0}", TaskDefinition.Id); }
                 if (field == "ScheduleAudio") { sb.AppendFormat("&schedule-audio={0}", ScheduleAudio.Id); }
-                if (field == "ScheduleNotes") { sb.AppendFormat("&schedule-notes={0}", Uri.EscapeDataString(ScheduleNotes)); }
+                if (field == "ScheduleNotes") { sb.AppendFormat("&schedule-notes={0}", System.Uri.EscapeDataString(ScheduleNotes)); }
                 if (field == "Status") { sb.AppendFormat("&status={0}", Status.Id); }
             }
 
@@ -206,7 +205,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             string data = string.Empty;
             // Only the audio id is sent, not the audio itself.
             if (closeAudio != null) { data += string.Format("close-audio={0}", closeAudio.Id); }
-            if (closeNotes != null) { data += string.Format("&close-notes={0}", Uri.EscapeDataString(closeNotes)); }
+            if (closeNotes != null) { data += string.Format("&close-notes={0}", System.Uri.EscapeDataString(closeNotes)); }
 
             // Builds "{by-id url}/cancel.{extension}", so the response format follows the
             // connection's serializer.
@@ -229,7 +228,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             string data = string.Empty;
             if (closeAudio != null) { data += string.Format("close-audio={0}", closeAudio.Id); }
-            if (closeNotes != null) { data += string.Format("&close-notes={0}", Uri.EscapeDataString(closeNotes)); }
+            if (closeNotes != null) { data += string.Format("&close-notes={0}", System.Uri.EscapeDataString(closeNotes)); }
 
             // Builds "{by-id url}/complete.{extension}". The body can be empty when neither audio
             // nor notes are given.
@@ -254,7 +253,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             // There is no id check here; the key name and value pick the task.
             string data = string.Empty;
             if (closeAudio != null) { data += string.Format("close-audio={0}", closeAudio.Id); }
-            if (closeNotes != null) { data += string.Format("&close-notes={0}", Uri.EscapeDataString(closeNotes)); }
+            if (closeNotes != null) { data += string.Format("&close-notes={0}", System.Uri.EscapeDataString(closeNotes)); }
 
             // TrimStart drops the leading "&" left when only notes are given, so a notes-only body
             // begins with "close-notes=".
@@ -276,7 +275,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         {
             string data = string.Empty;
             if (closeAudio != null) { data += string.Format("close-audio={0}", closeAudio.Id); }
-            if (closeNotes != null) { data += string.Format("&close-notes={0}", Uri.EscapeDataString(closeNotes)); }
+            if (closeNotes != null) { data += string.Format("&close-notes={0}", System.Uri.EscapeDataString(closeNotes)); }
 
             // Trims the leading "&" for the same reason as CancelByKey.
             return connection.Post(string.Format("{0}/complete.{1}", connection.CreateByKeyUrl<T>(keyName, keyValue), connection.Serializer.Extension), data.TrimStart('&'));

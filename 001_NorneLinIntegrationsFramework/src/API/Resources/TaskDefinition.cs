@@ -113,10 +113,10 @@ namespace NorneLin.Integrations.Framework.API.Resources
         {
             StringBuilder sb = new StringBuilder(base.VariableString());
 
-            sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+            sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
             // bool.ToString() gives "True" or "False" with a capital letter.
             if (SingleRoleCompletes != null) { sb.AppendFormat("&single-role-completes={0}", SingleRoleCompletes.ToString()); }
-            if (!string.IsNullOrEmpty(Description)) { sb.AppendFormat("&description={0}", Uri.EscapeDataString(Description)); }
+            if (!string.IsNullOrEmpty(Description)) { sb.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description)); }
             // Periods are in minutes; 30 is written as "&grace-period=30".
             if (GracePeriod != null) { sb.AppendFormat("&grace-period={0}", GracePeriod); }
             if (ReminderPeriod != null) { sb.AppendFormat("&reminder-period={0}", ReminderPeriod); }
@@ -141,8 +141,8 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             foreach (string field in fields)
             {
-                if (field == "Name") { sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name)); }
-                else if (field == "Description") { sb.AppendFormat("&description={0}", Uri.EscapeDataString(Description)); }
+                if (field == "Name") { sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name)); }
+                else if (field == "Description") { sb.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description)); }
                 else if (field == "GracePeriod") { sb.AppendFormat("&grace-period={0}", GracePeriod.ToString()); }
                 else if (field == "ReminderPeriod") { sb.AppendFormat("&reminder-period={0}", ReminderPeriod.ToString()); }
                 else if (field == "RequestingFunctionalRoles") { sb.Append(RequestingFunctionalRoles.ToApiAddString("requesting-functional-roles")); }

@@ -81,7 +81,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             sb.AppendFormat("&end-date={0}", EndDate.ToString());
             // The pattern is escaped because it is free text. The dates rely on
             // ApiDateTime.ToString for their format.
-            sb.AppendFormat("&schedule-pattern={0}", Uri.EscapeDataString(SchedulePattern));
+            sb.AppendFormat("&schedule-pattern={0}", System.Uri.EscapeDataString(SchedulePattern));
             sb.AppendFormat("&start-date={0}", StartDate.ToString());
             sb.AppendFormat("&task-definition={0}", TaskDefinition.Id);
 
@@ -99,7 +99,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 if (field == "Assignees") { sb.Append(Assignees.ToApiAddString("assignees")); }
                 if (field == "EndDate") { sb.AppendFormat("&end-date={0}", EndDate.ToString()); }
-                if (field == "SchedulePattern") { sb.AppendFormat("&schedule-pattern={0}", Uri.EscapeDataString(SchedulePattern)); }
+                if (field == "SchedulePattern") { sb.AppendFormat("&schedule-pattern={0}", System.Uri.EscapeDataString(SchedulePattern)); }
                 if (field == "StartDate") { sb.AppendFormat("&start-date={0}", StartDate.ToString()); }
                 if (field == "TaskDefinition") { sb.AppendFormat("&task-definition={0}", TaskDefinition.Id); }
             }

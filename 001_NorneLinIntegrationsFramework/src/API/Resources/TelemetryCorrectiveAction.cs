@@ -86,7 +86,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             // Message is always sent and must be non-null. The ToString call on a string adds
             // nothing.
-            sb.AppendFormat("&message={0}", Uri.EscapeDataString(Message.ToString()));
+            sb.AppendFormat("&message={0}", System.Uri.EscapeDataString(Message.ToString()));
             sb.AppendFormat("&telemetry-type={0}", TelemetryType.Id);
             if (Entity != null && !string.IsNullOrEmpty(Entity.Id)) { sb.AppendFormat("&entity={0}", Entity.Id); }
             if (Location != null && !string.IsNullOrEmpty(Location.Id)) { sb.AppendFormat("&location={0}", Location.Id); }

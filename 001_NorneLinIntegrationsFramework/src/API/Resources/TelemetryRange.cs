@@ -1,4 +1,3 @@
-using NorneLin.Integrations.Framework.Sdk;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -124,16 +123,16 @@ namespace NorneLin.Integrations.Framework.API.Resources
             // the current culture, so a comma decimal separator can show up in the value.
             sb.AppendFormat("max-optimal={0}", MaxOptimal.ToString());
             sb.AppendFormat("&min-optimal={0}", MinOptimal.ToString());
-            sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+            sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
             // Unlike other id fields, the unit id is escaped. PreferredTelemetryUnit must be
             // non-null.
-            sb.AppendFormat("&preferred-telemetry-unit={0}", Uri.EscapeDataString(PreferredTelemetryUnit.Id));
+            sb.AppendFormat("&preferred-telemetry-unit={0}", System.Uri.EscapeDataString(PreferredTelemetryUnit.Id));
             // The list's ToApiAddString result is wrapped in another "&assigned-entities=" key, so
             // the key name shows up twice in the body.
             if (assignedEntities.Count > 0) { sb.AppendFormat("&assigned-entities={0}", assignedEntities.ToApiAddString("assigned-entities")); }
             if (assignedEntityTypes.Count > 0) { sb.AppendFormat("&assigned-entity-types={0}", assignedEntityTypes.ToApiAddString("assigned-entity-types")); }
             if (assignedLocations.Count > 0) { sb.AppendFormat("&assigned-locations={0}", assignedLocations.ToApiAddString("assigned-locations")); }
-            if (!string.IsNullOrEmpty(Description)) { sb.AppendFormat("&description={0}", Uri.EscapeDataString(Description)); }
+            if (!string.IsNullOrEmpty(Description)) { sb.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description)); }
             // Obsolete tolerances are still sent whenever they have a value.
             if (MaxTolerance != null) { sb.AppendFormat("&max-tolerance={0}", MaxTolerance.Value.ToString()); }
             if (MinTolerance != null) { sb.AppendFormat("&min-tolerance={0}", MinTolerance.Value.ToString()); }
@@ -155,9 +154,9 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 if (field == "MaxOptimal") { sb.AppendFormat("&max-optimal={0}", MaxOptimal.ToString()); }
                 else if (field == "MinOptimal") { sb.AppendFormat("&min-optimal={0}", MinOptimal.ToString()); }
-                else if (field == "Name") { sb.AppendFormat("&name={0}", Uri.EscapeDataString(Name)); }
-                else if (field == "PreferredTelemetryUnit") { sb.AppendFormat("&preferred-telemetry-unit={0}", Uri.EscapeDataString(PreferredTelemetryUnit.Id)); }
-                else if (field == "Description") { sb.AppendFormat("&description={0}", Uri.EscapeDataString(Description)); }
+                else if (field == "Name") { sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name)); }
+                else if (field == "PreferredTelemetryUnit") { sb.AppendFormat("&preferred-telemetry-unit={0}", System.Uri.EscapeDataString(PreferredTelemetryUnit.Id)); }
+                else if (field == "Description") { sb.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description)); }
                 else if (field == "MaxTolerance") { sb.AppendFormat("&max-tolerance={0}", MaxTolerance.ToString()); }
                 else if (field == "MinTolerance") { sb.AppendFormat("&min-tolerance={0}", MinTolerance.ToString()); }
                 else if (field == "ToleranceRange") { sb.AppendFormat("&tolerance-range={0}", ToleranceRange.ToString()); }

@@ -55,7 +55,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 		{
 			var results = new StringBuilder();	
 			
-			results.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+			results.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 			
 			// Each position is sent only when it has a value, so an unset position leaves the
 			// server value alone.
@@ -80,7 +80,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			var results = new StringBuilder();
 			foreach(var f in fields) 
 			{
-				if( f == "Name")									  { results.AppendFormat("&name={0}", Uri.EscapeDataString(Name));          continue; }
+				if( f == "Name")									  { results.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));          continue; }
 				if( f == "DefaultApplicationViewFieldPosition" )	  { results.AppendFormat("&default-application-view-field-position={0}", DefaultApplicationViewFieldPosition.ToString());          continue; }
 				if( f == "DefaultScheduledViewFieldPosition" )		  { results.AppendFormat("&default-scheduled-view-field-position={0}", DefaultScheduledViewFieldPosition.ToString());          continue; }
 			}

@@ -66,7 +66,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 		{
 			var results = new StringBuilder();
 
-			results.AppendFormat("note={0}", Uri.EscapeDataString(Note));
+			results.AppendFormat("note={0}", System.Uri.EscapeDataString(Note));
 			results.AppendFormat("&work-flow-entity={0}", this.WorkFlowEntity.Id);
 
 			return results.ToString();
@@ -80,7 +80,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			{
 				if ( f == "Note")	
 				{
-					results.AppendFormat("&note={0}", Uri.EscapeDataString(Note));
+					results.AppendFormat("&note={0}", System.Uri.EscapeDataString(Note));
 					continue;
 				}
 				

@@ -98,7 +98,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			results.AppendFormat("block-range={0}", BlockRange.ToString());
 			results.AppendFormat("&end-hour={0}", EndHour.ToString());
 			results.AppendFormat("&end-minute={0}", EndMinute.ToString());
-			results.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+			results.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 			// Unlike the other values this reads Value, so an unset flag throws here instead of
 			// sending an empty value.
 			results.AppendFormat("&range-time-format={0}", RangeTimeFormat.Value);
@@ -147,7 +147,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 				
 				if ( f == "Name")	
 				{
-					results.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+					results.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 					continue;
 				}
 				

@@ -58,7 +58,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 		{
 			var results = new StringBuilder();
 
-			results.AppendFormat("name={0}", Uri.EscapeDataString(Name));
+			results.AppendFormat("name={0}", System.Uri.EscapeDataString(Name));
 			results.AppendFormat("&work-flow-application={0}", this.WorkFlowApplication.Id);
 			
 			// The durations are left out when the list is empty, so a type can be created before
@@ -82,7 +82,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			{
 				if ( f == "Name")	
 				{
-					results.AppendFormat("&name={0}", Uri.EscapeDataString(Name));
+					results.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 					continue;
 				}
 				

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Threading.Tasks;
-using NorneLin.Integrations.Framework.Http.Client.Rest;
 
 namespace NorneLin.Integrations.Framework.Http.Client
 {

@@ -7,6 +7,7 @@ using Prism.Mvvm;
 using Prism.Navigation;
 using System;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Xamarin.Forms;
 using Timer = System.Timers.Timer;
 

@@ -5,6 +5,7 @@ using NorneLin.Integrations.Framework.API;
 using NorneLin.Integrations.Framework.API.Resources;
 using System;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -6,6 +6,7 @@ using Prism.Navigation;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Xamarin.Forms;
 using Mobile.Base.Models.EntityDetail;
 

@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 
-using Mobile.Base.Interfaces;
 using Mobile.Base.ViewModels;
 
 namespace Mobile.Base.Views

@@ -9,7 +9,9 @@ using Prism.Navigation;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Xamarin.Forms;
+using Application = Xamarin.Forms.Application;
 
 namespace Mobile.Locate.ViewModels
 {

@@ -1,5 +1,5 @@
 using Mobile.Base;
-using Mobile.Base.BaseSettings;
+using static Mobile.Base.BaseSettings;
 using Mobile.Base.ViewModels;
 using Newtonsoft.Json;
 using Prism.Commands;

@@ -10,7 +10,6 @@ using Mobile.Base;
 using Mobile.Base.ViewModels;
 using Mobile.Locate.Models;
 using Mobile.Base.Models.EntityDetail;
-using Mobile.Base.Models.GeometryDetail;
 using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Extensions;
 

@@ -1,6 +1,4 @@
 using Mobile.Base;
-using Mobile.Base.Extensions.Forms;
-using Mobile.Base.Features.Auth;
 using Mobile.Base.ViewModels;
 using Prism.Commands;
 using Prism.Navigation;

@@ -1,7 +1,5 @@
 using Microsoft.AppCenter.Analytics;
 using Mobile.Base;
-using Mobile.Base.Extensions.Forms;
-using Mobile.Base.Features.Auth;
 using Mobile.Base.ViewModels;
 using Prism.Commands;
 using Prism.Navigation;

@@ -9,6 +9,7 @@ using NorneLin.Integrations.Framework;
 using System.Net.NetworkInformation;
 using Xamarin.Forms;
 using Mobile.Locate.Views;
+using Mobile.Base.Views;
 
 namespace Mobile.Locate.ViewModels {
     /// <summary>

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Mobile.Base;
 using Mobile.Base.ViewModels;
 using Mobile.Locate.Models;
@@ -15,6 +16,7 @@ using NorneLin.Integrations.Framework;
 using NorneLin.Integrations.Framework.API;
 using NorneLin.Integrations.Framework.API.Resources;
 using Xamarin.Forms;
+using Application = Xamarin.Forms.Application;
 
 namespace Mobile.Locate.ViewModels {
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using NorneLin.Integrations.Framework.API;
 using NorneLin.Integrations.Framework.API.Resources;
 using Prism.Mvvm;

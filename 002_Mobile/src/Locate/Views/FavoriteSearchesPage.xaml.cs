@@ -32,9 +32,9 @@ namespace Mobile.Locate.Views
             InitializeComponent();
         }
 
-        void ItemTapped(object sender, ItemTappedEventArgs e)
+        void ItemTapped(object sender, System.EventArgs e)
         {
-            ((FavoriteSearchesPageViewModel)BindingContext).ItemSelectedCommand.Execute((SearchHistoryEntry)e.Item);
+            ((FavoriteSearchesPageViewModel)BindingContext).ItemSelectedCommand.Execute((SearchHistoryEntry)((View)sender).BindingContext);
         }
 
         void DeleteClicked(object sender, System.EventArgs e)

@@ -2,6 +2,8 @@ using Android.App;
 using Android.Content.PM;
 using Mobile.Base;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Mobile.Locate.Droid.AppVersion))]
+
 namespace Mobile.Locate.Droid
 {
     /// <summary>

@@ -3,6 +3,8 @@ using Android.Content;
 using Android.Net;
 using Mobile.Base.Droid;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Mobile.Locate.Droid.BaseUrl))]
+
 namespace Mobile.Locate.Droid
 {
     [ContentProvider(

@@ -3,6 +3,8 @@ using Android.Webkit;
 using Mobile.Base.Droid.ViewRenderers;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Mobile.Base.HybridWebView), typeof(HybridWebViewRenderer))]
+
 namespace Mobile.Base.Droid.ViewRenderers
 {
     public class HybridWebViewRenderer : ViewRenderer<HybridWebView, WebView>

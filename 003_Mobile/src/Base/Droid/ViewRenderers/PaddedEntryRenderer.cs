@@ -9,6 +9,8 @@ using Android.Widget;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Internals;
 
+[assembly: ExportRenderer(typeof(Mobile.Base.PaddedEntry), typeof(Mobile.Base.Droid.ViewRenderers.PaddedEntryRenderer))]
+
 namespace Mobile.Base.Droid.ViewRenderers
 {
     public class PaddedEntryRenderer : EntryRenderer

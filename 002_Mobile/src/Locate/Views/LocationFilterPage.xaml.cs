@@ -1,33 +1,14 @@
 using Mobile.Base.Views;
 using Mobile.Locate.Models;
 using Mobile.Locate.ViewModels;
-using Prism.Commands;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Mobile.Locate.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class LocationFilterPage : BaseContentPage
+    public partial class LocationFilterPage : SubPage
     {
-        public static readonly BindableProperty ActionNameProperty =
-            BindableProperty.Create("ActionName", typeof(string), typeof(LocationFilterPage));
-
-        public string ActionName
-        {
-            get => (string)GetValue(ActionNameProperty);
-            set => SetValue(ActionNameProperty, value);
-        }
-
-        public static readonly BindableProperty ActionCommandProperty =
-            BindableProperty.Create("ActionCommand", typeof(DelegateCommand), typeof(LocationFilterPage));
-
-        public DelegateCommand ActionCommand
-        {
-            get => (DelegateCommand)GetValue(ActionCommandProperty);
-            set => SetValue(ActionCommandProperty, value);
-        }
-
         public LocationFilterPage()
         {
             InitializeComponent();
@@ -36,15 +17,6 @@ namespace Mobile.Locate.Views
         void ItemTapped(object sender, ItemTappedEventArgs e)
         {
             ((LocationFilterPageViewModel)BindingContext).ItemSelectedCommand.Execute((LocateLocation)e.Item);
-        }
-
-        protected override void OnBindingContextChanged()
-        {
-            base.OnBindingContextChanged();
-            RemoveBinding(ActionCommandProperty);
-            SetBinding(ActionCommandProperty, new Binding("ActionCommand"));
-            RemoveBinding(ActionNameProperty);
-            SetBinding(ActionNameProperty, new Binding("ActionName"));
         }
     }
 }

@@ -20,12 +20,16 @@ namespace Mobile.Locate
         }
 
         /// <summary>
-        /// After a sign-in: listen to alert events, associate the push token and refresh the urgent count.
+        /// After a sign-in that opens a session: listen to alert events, associate the push token and
+        /// refresh the urgent count. A sign-in on the open session (PinPage after AuthPage) repeats none of it.
         /// </summary>
         public override async System.Threading.Tasks.Task<bool> SignIn(string serverUrl, string username, string password)
         {
+            bool sessionOpen = ApiConnection != null;
             if (!await base.SignIn(serverUrl, username, password))
                 return false;
+            if (sessionOpen)
+                return true;
 
             eventQueueService.StartListening();
             _ = PushNotificationService.Instance?.AssociateToken(CrossFirebasePushNotification.Current.Token);

@@ -92,7 +92,7 @@ namespace BribeVexServer
             foreach (var part in (s ?? "").Split('&').Where(p => p.Length > 0))
             {
                 var i = part.IndexOf('=');
-                form.Add(new KeyValuePair<string, string>(Uri.UnescapeDataString(i < 0 ? part : part.Substring(0, i)), i < 0 ? "" : Uri.UnescapeDataString(part.Substring(i + 1))));
+                form.Add(new KeyValuePair<string, string>(WebUtility.UrlDecode(i < 0 ? part : part.Substring(0, i)), i < 0 ? "" : WebUtility.UrlDecode(part.Substring(i + 1))));
             }
             return form;
         }

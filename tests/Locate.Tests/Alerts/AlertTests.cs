@@ -41,7 +41,7 @@ namespace Locate.Tests.Alerts
         [Fact]
         public void AStaffWithAuthorization33MayClearOnlyAlertsAtTheirOwnLocation()
         {
-            string here = Api("alerts", "name=Nurse%20Call&message=Room%20201%20calls&urgent=true&alerting-location=113");
+            string here = Api("alerts", "name=Nurse%20Call&message=Room+201+calls&urgent=true&alerting-location=113");
             var screens = DeviceRun.Start(fixture.NewData(), new string[0], DeviceRun.SignIn(fixture.Servers.ApiUrl).Select(c => c.Replace(" ann", " nick"))
                 .Concat(new[] { "push alertId=" + here, "show", "back", "push alertId=500", "show" }).ToArray()).Screens;
             Assert.Contains("Room 201 calls", screens[0]);

@@ -52,7 +52,6 @@ namespace Mobile.Locate.Core
             containerRegistry.RegisterForNavigation<RecentSearchesPage>();
             containerRegistry.RegisterForNavigation<AddFavoritePage>();
             containerRegistry.RegisterForNavigation<EntityDetailPage>();
-            // Pages of later issues register here.
 
             containerRegistry.RegisterSingleton<IAuthService, LocateAuthService>();
             containerRegistry.Register<IMapService, MapService>();

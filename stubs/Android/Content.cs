@@ -128,6 +128,8 @@ namespace Android.Content.PM
     [Flags]
     public enum ConfigChanges { Orientation = 128, ScreenSize = 1024 }
 
+    public enum SignatureResult { Match = 0, NoMatch = -3, UnknownPackage = -4 }
+
     public class ProviderInfo : Java.Lang.Object
     {
         public string Authority { get; set; }
@@ -135,6 +137,7 @@ namespace Android.Content.PM
 
     public class PackageInfo : Java.Lang.Object
     {
+        public string PackageName { get; set; }
         public string VersionName { get; set; }
         public int VersionCode { get; set; }
         public ProviderInfo[] Providers { get; set; }
@@ -149,9 +152,17 @@ namespace Android.Content.PM
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) =>
             Info(Host.Packages.FirstOrDefault(p => p.Name == packageName) ?? throw new Java.Lang.Exception("Package not found: " + packageName), flags);
 
+        // Match when both packages are installed and signed with the same key.
+        public SignatureResult CheckSignatures(string pkg1, string pkg2)
+        {
+            var signers = new[] { pkg1, pkg2 }.Select(n => Host.Packages.FirstOrDefault(p => p.Name == n)?.Signer).ToArray();
+            return signers.Contains(null) ? SignatureResult.UnknownPackage : signers[0] == signers[1] ? SignatureResult.Match : SignatureResult.NoMatch;
+        }
+
         // Providers are listed only when asked for, and stay null for a package without any.
         static PackageInfo Info(Package p, PackageInfoFlags flags) => new PackageInfo
         {
+            PackageName = p.Name,
             VersionName = p.VersionName, VersionCode = p.VersionCode,
             Providers = flags.HasFlag(PackageInfoFlags.Providers) && p.Providers.Count > 0
                 ? p.Providers.Select(r => new ProviderInfo { Authority = r.Authority }).ToArray()

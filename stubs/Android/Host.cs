@@ -80,6 +80,8 @@ namespace AndroidHost
         public string VersionName { get; }
         public int VersionCode { get; }
         public Assembly Assembly { get; set; }
+        // The key the package is signed with; this device installs every package with its debug key.
+        public string Signer { get; set; } = "debug";
         public List<ProviderRecord> Providers { get; } = new List<ProviderRecord>();
         public Bundle Restrictions { get; } = new Bundle();
         public Context Context { get; }

@@ -200,7 +200,8 @@ namespace Mobile.Base.Droid
                 {
                     foreach (ProviderInfo provider in providers)
                     {
-                        if (provider.Authority != null && provider.Authority.StartsWith("com.nornelin.") && provider.Authority.Contains("SettingsProvider"))
+                        if (provider.Authority != null && provider.Authority.StartsWith("com.nornelin.") && provider.Authority.Contains("SettingsProvider")
+                            && CurrentContext.PackageManager.CheckSignatures(CurrentContext.PackageName, package.PackageName) == SignatureResult.Match)
                         {
                             settingsUris.Add(Android.Net.Uri.Parse("content://" + provider.Authority + "/settings"));
                         }

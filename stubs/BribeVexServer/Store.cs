@@ -230,6 +230,9 @@ namespace BribeVexServer
             var op = words[1].ToLowerInvariant();
             var raw = string.Join(" ", words.Skip(2)).Trim();
             string value = raw == "null" ? null : raw.Length > 1 && raw[0] == '\'' && raw[raw.Length - 1] == '\'' ? raw.Substring(1, raw.Length - 2) : raw;
+            // A quote inside a quoted value is written twice; a lone one leaves the value unclosed.
+            if (value != null && value.Replace("''", "").Contains('\'')) throw new ApiError($"Invalid filter condition '{c}'");
+            value = value?.Replace("''", "'");
             var vals = Eval(o, words[0]);
             if (value == null)
                 return op == "eq" ? vals.Count == 0 : op == "ne" ? vals.Count > 0 : throw new ApiError($"Operator '{op}' cannot compare with null");

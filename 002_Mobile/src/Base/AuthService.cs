@@ -53,7 +53,10 @@ namespace Mobile.Base
                 Serializer = new JsonSerializer()
             };
             if (unauthenticated)
+            {
+                connection.Dispose();
                 return false;
+            }
 
             // Only the first staff record is requested, with plain ids and the listed fields.
             var args = new ApiCollectionConvention<Staff>(ApiSort.None, 1)
@@ -72,6 +75,7 @@ namespace Mobile.Base
                 // before rethrowing.
                 e.Data["AuthServiceUrl"] = serverUrl;
                 e.Data["ApiConnection"] = connection;
+                connection.Dispose();
                 throw;
             }
 
@@ -91,7 +95,7 @@ namespace Mobile.Base
             try
             {
                 // Set first so ApiConnection reads null for other callers during sign out; the
-                // finally always clears it, even if a step throws.
+                // finally always disposes and clears it, even if a step throws.
                 signingOut = true;
                 Analytics.TrackEvent("LogOut");
 
@@ -109,12 +113,11 @@ namespace Mobile.Base
                     await CurrentStaff.SignOut(apiConnection);
                     CurrentStaff = null;
                 }
-
-                apiConnection?.Dispose();
-                ApiConnection = null;
             }
             finally
             {
+                apiConnection?.Dispose();
+                ApiConnection = null;
                 signingOut = false;
             }
         }

@@ -67,7 +67,7 @@ namespace Mobile.Base
             set { SetValue(SearchLocationProperty, value); }
         }
         public static readonly BindableProperty SearchLocationProperty = BindableProperty.Create(
-                propertyName: "StaffLocation",
+                propertyName: "SearchLocation",
                 returnType: typeof(string),
                 declaringType: typeof(HybridWebView),
                 defaultValue: default(string),

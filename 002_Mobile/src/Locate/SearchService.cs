@@ -205,9 +205,8 @@ namespace Mobile.Locate
         private ApiCollectionConvention<Entity> BuildApiConvention(string searchLocationId)
         {
             ApiCollectionConvention<Entity> convention = ApiCollectionConvention<Entity>.Default;
-            // FilterText is put inside quotes as it stands, so a quote in the text changes the
-            // filter expression.
-            convention.FilterString = $"sensors.total-count gt '0' and status.hideFromUi ne 'true' and type.hide-by-default ne 'true' and type.resource-state.id eq 'active' and this matches '{FilterText}'";
+            // FilterText is put inside quotes with each quote in it doubled, so the text stays one value.
+            convention.FilterString = $"sensors.total-count gt '0' and status.hideFromUi ne 'true' and type.hide-by-default ne 'true' and type.resource-state.id eq 'active' and this matches '{FilterText?.Replace("'", "''")}'";
             convention.UseEncodedIds = false;
 
             // The location filter uses the passed id, which may differ from FilterLocation, while

@@ -64,10 +64,12 @@ namespace Locate.Tests.Pages
         public void RecentSearchesListTheLastSearchesNewestFirstAndApplyOne()
         {
             var screens = Run("type ListPageSearchBar wheel", "tap OptionsMenuButton", "tap OptionsMenuRecentButton", "show",
-                "item RecentSearchesPageListView 2", "show").Screens;
+                "item RecentSearchesPageListView 2", "show", "type ListPageSearchBar nurse's", "show").Screens;
             Assert.Contains("1. Search: wheel\n  2. Search: pump", screens[0]);
             Assert.Contains("Infusion Pump 3", screens[1]);
             Assert.DoesNotContain("Wheelchair", screens[1]);
+            Assert.Contains("Nothing found matching nurse's", screens[2]);
+            Assert.DoesNotContain("Failed to load search results", screens[2]);
         }
 
         [Fact]

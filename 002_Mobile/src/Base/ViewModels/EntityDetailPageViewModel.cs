@@ -155,7 +155,7 @@ namespace Mobile.Base.ViewModels
 		public async Task InitializeAsync(INavigationParameters parameters)
 		{
 			// Held true for the whole load so AllowOneAction-guarded commands such as Back wait
-			// until every request has finished.
+			// until every request has finished; cleared in the finally even if a step throws.
 			blockActions = true;
 
 			if (parameters.TryGetValue(NavigationParams.EntityId, out string entityId))
@@ -177,45 +177,50 @@ namespace Mobile.Base.ViewModels
 			// dereferenced here with no null check.
 			TemplateProperties.ShowLoading = true;
 
-			await LoadEntityAsync(EntityType, EntityId);
-
-			// The map image, search location and staff positions load one after another, each
-			// awaited, so the screen waits for the sum of the three calls.
-			MapImageData = await MapService.LoadMapImage(EntityDetails?.MapPosition?.Map?.Image?.Id);
-
-			SearchLocationJson = await LoadSearchLocationJson(EntityDetails?.MapPosition?.Map?.Location?.Id);
-
-			StaffLocationJson = await LoadStaffLocationJson();
-
-			// Status and Type are read without a null check, so an entity returned without them
-			// throws here. For status "Available" and type "Pump" the text is "Available | Pump".
-			FormattedStatusType = FormatStatusType(EntityDetails?.Status.Name, EntityDetails?.Type.Name);
-
-			// At most one of these flags is true; the placeholder EntityDetail built on a failed
-			// or empty load sets all four false.
-			IsEquipment = EntityDetails is EquipmentDetail;
-			IsPatientVisit = EntityDetails is PatientVisitDetail;
-			IsStaff = EntityDetails is StaffDetail;
-			IsSupply = EntityDetails is SupplyDetail;
-
-			// Shown only when the item has a map position and no sensor with provider
-			// "virtual-tag"; one virtual-tag sensor hides the map even if other sensors exist.
-			ShowMap = EntityDetails.MapPosition != null
-				&& !EntityDetails.Sensors.Any(x => x.Provider == "virtual-tag");
-
-			// Patient visits use ShortName as the title; all other kinds use Name.
-			if (EntityDetails is PatientVisitDetail)
+			try
 			{
-				Title = EntityDetails.ShortName;
+				await LoadEntityAsync(EntityType, EntityId);
+
+				// The map image, search location and staff positions load one after another, each
+				// awaited, so the screen waits for the sum of the three calls.
+				MapImageData = await MapService.LoadMapImage(EntityDetails?.MapPosition?.Map?.Image?.Id);
+
+				SearchLocationJson = await LoadSearchLocationJson(EntityDetails?.MapPosition?.Map?.Location?.Id);
+
+				StaffLocationJson = await LoadStaffLocationJson();
+
+				// Status and Type are read without a null check, so an entity returned without them
+				// throws here. For status "Available" and type "Pump" the text is "Available | Pump".
+				FormattedStatusType = FormatStatusType(EntityDetails?.Status.Name, EntityDetails?.Type.Name);
+
+				// At most one of these flags is true; the placeholder EntityDetail built on a failed
+				// or empty load sets all four false.
+				IsEquipment = EntityDetails is EquipmentDetail;
+				IsPatientVisit = EntityDetails is PatientVisitDetail;
+				IsStaff = EntityDetails is StaffDetail;
+				IsSupply = EntityDetails is SupplyDetail;
+
+				// Shown only when the item has a map position and no sensor with provider
+				// "virtual-tag"; one virtual-tag sensor hides the map even if other sensors exist.
+				ShowMap = EntityDetails.MapPosition != null
+					&& !EntityDetails.Sensors.Any(x => x.Provider == "virtual-tag");
+
+				// Patient visits use ShortName as the title; all other kinds use Name.
+				if (EntityDetails is PatientVisitDetail)
+				{
+					Title = EntityDetails.ShortName;
+				}
+				else
+				{
+					Title = EntityDetails.Name;
+				}
 			}
-			else
+			finally
 			{
-				Title = EntityDetails.Name;
+				TemplateProperties.ShowLoading = false;
+
+				blockActions = false;
 			}
-
-			TemplateProperties.ShowLoading = false;
-
-			blockActions = false;
 
 			// Raised after blockActions is cleared and the JSON properties are set, so a handler
 			// reading them sees the final values.

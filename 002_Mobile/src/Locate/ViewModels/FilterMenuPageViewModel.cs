@@ -81,7 +81,7 @@ namespace Mobile.Locate.ViewModels
             // location or map position keeps it hidden.
             SearchService.LoadStaffLocation(AuthService.ApiConnection).ContinueWith((t) =>
             {
-                ShowSelectMyLocationButton = SearchService.StaffLocation?.MapPosition != null;
+                Xamarin.Forms.Device.BeginInvokeOnMainThread(() => ShowSelectMyLocationButton = SearchService.StaffLocation?.MapPosition != null);
             });
         }
 

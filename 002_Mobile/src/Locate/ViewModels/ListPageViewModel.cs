@@ -127,7 +127,8 @@ namespace Mobile.Locate.ViewModels
             {
             // Subscribes to a static event. The handler is removed in OnDisappearing; without that
             // the static event keeps this instance alive and runs its search after the page is
-            // gone.
+            // gone. Removed first, so arriving again from a popup does not subscribe twice.
+            FilterMenuPageViewModel.FilterChanged -= OnFilterChanged;
             FilterMenuPageViewModel.FilterChanged += OnFilterChanged;
 
             // A filter that is not set shows as an empty string, never null, so the bound labels

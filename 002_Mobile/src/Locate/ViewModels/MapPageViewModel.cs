@@ -79,7 +79,8 @@ namespace Mobile.Locate.ViewModels
         public override async void OnNavigatedTo(INavigationParameters parameters)
         {
             // FilterChanged is a static event, so it holds this view model until OnDisappearing
-            // removes the handler; every navigation here re-subscribes and runs a fresh search.
+            // removes the handler; every navigation here subscribes once and runs a fresh search.
+            FilterMenuPageViewModel.FilterChanged -= OnFilterChanged;
             FilterMenuPageViewModel.FilterChanged += OnFilterChanged;
             await Search();
         }

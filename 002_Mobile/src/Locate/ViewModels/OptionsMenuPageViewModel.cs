@@ -40,13 +40,13 @@ namespace Mobile.Locate.ViewModels
 				switch (actionName)
 				{
 					case "Settings":
-						navigationService.NavigateAsync("SettingsPage");
+						await navigationService.NavigateAsync("SettingsPage");
 						break;
 					case "Favorites":
-						navigationService.NavigateAsync("FavoriteSearchesPage");
+						await navigationService.NavigateAsync("FavoriteSearchesPage");
 						break;
 					case "Recent":
-						navigationService.NavigateAsync("RecentSearchesPage");
+						await navigationService.NavigateAsync("RecentSearchesPage");
 						break;
 					case "Signout":
 						await SignOut();

@@ -38,6 +38,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
     /// </summary>
     public Application()
     {
+      Departments = new BribeVexList<Department>();
     }
     /// <summary>
     /// Initializes a new instance of the <see cref="Application" /> class.
@@ -46,8 +47,6 @@ namespace NorneLin.Integrations.Framework.API.Resources
     /// <param name="logicalKey">The logical key.</param>
     public Application(string name, string logicalKey)
     {
-      // Only this constructor creates Departments. After the parameterless constructor it stays
-      // null until the object is filled from a response.
       Name = name;
       LogicalKey = logicalKey;
       Departments = new BribeVexList<Department>();
@@ -89,8 +88,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
       return VariableString(fields);
     }
     /// <summary>
-    /// Full update body. Name must be set, and Departments must not be null, because Count is read
-    /// without a check.
+    /// Full update body. Name must be set.
     /// </summary>
     internal string VariableString()
     {

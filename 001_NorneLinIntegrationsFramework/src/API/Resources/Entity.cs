@@ -230,7 +230,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 }
                 else if (field == nameof(Notes))
                 {
-                    sb.AppendFormat("&notes={0}", System.Uri.EscapeDataString(Notes));
+                    sb.AppendFormat("&notes={0}", System.Uri.EscapeDataString(Notes ?? string.Empty));
                 }
                 else if (field == nameof(TelemetryRanges))
                 {

@@ -71,9 +71,10 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			{
 				switch (field)
 				{
-					// The field list form writes IndicatesInUse without checking HasValue.
+					// The field list form writes IndicatesInUse without checking HasValue, so an unset
+					// value is sent empty.
 					case "IndicatesInUse":
-						builder.AppendFormat("&indicates-in-use={0}", IndicatesInUse.Value.ToString());
+						builder.AppendFormat("&indicates-in-use={0}", IndicatesInUse.ToString());
 						break;
 				}
 			}

@@ -182,10 +182,10 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			foreach (var field in fields)
 			{
 				// Matching is on C# property names. An unknown name adds nothing, and values are
-				// written without empty checks.
+				// written without empty checks; an unset optional field is sent empty.
 				if (field == "CellphoneEmail")
 				{
-					builder.AppendFormat("&cellphone-email={0}", System.Uri.EscapeDataString(CellphoneEmail));
+					builder.AppendFormat("&cellphone-email={0}", System.Uri.EscapeDataString(CellphoneEmail ?? string.Empty));
 				}
 				else if (field == "CommunicationMethod")
 				{
@@ -205,27 +205,27 @@ namespace NorneLin.Integrations.Framework.API.Resources
 				}
 				else if (field == "Email")
 				{
-					builder.AppendFormat("&email={0}", System.Uri.EscapeDataString(Email));
+					builder.AppendFormat("&email={0}", System.Uri.EscapeDataString(Email ?? string.Empty));
 				}
 				else if (field == "PagerNumber")
 				{
-					builder.AppendFormat("&pager-number={0}", System.Uri.EscapeDataString(PagerNumber));
+					builder.AppendFormat("&pager-number={0}", System.Uri.EscapeDataString(PagerNumber ?? string.Empty));
 				}
 				else if (field == "PhoneNumber")
 				{
-					builder.AppendFormat("&phone-number={0}", System.Uri.EscapeDataString(PhoneNumber));
+					builder.AppendFormat("&phone-number={0}", System.Uri.EscapeDataString(PhoneNumber ?? string.Empty));
 				}
 				else if (field == "PhoneNumberEmail")
 				{
-					builder.AppendFormat("&phone-number-email={0}", System.Uri.EscapeDataString(PhoneNumberEmail));
+					builder.AppendFormat("&phone-number-email={0}", System.Uri.EscapeDataString(PhoneNumberEmail ?? string.Empty));
 				}
 				else if (field == "Relationship")
 				{
-					builder.AppendFormat("&relationship={0}", System.Uri.EscapeDataString(Relationship));
+					builder.AppendFormat("&relationship={0}", System.Uri.EscapeDataString(Relationship ?? string.Empty));
 				}
 				else if (field == "Sensor")
 				{
-					builder.AppendFormat("&sensor={0}", Sensor.Id);
+					builder.AppendFormat("&sensor={0}", Sensor?.Id);
 				}
 			}
 

@@ -170,7 +170,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
                 if (prop == nameof(Description))
                 {
-                    ret.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
+                    ret.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description ?? string.Empty));
                 }
 
                 if (prop == nameof(Enabled))

@@ -74,7 +74,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                     result.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 // Unlike the full form, Color is written here even when empty.
                 if (field == "Color")
-                    result.AppendFormat("&color={0}", System.Uri.EscapeDataString(Color));
+                    result.AppendFormat("&color={0}", System.Uri.EscapeDataString(Color ?? string.Empty));
             }
 
             return result.ToString();

@@ -152,9 +152,8 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
                 if (field == "is-system-managed")
                 {
-                    // Reads .Value directly, so asking for "is-system-managed" while the value is
-                    // null throws.
-                    builder.AppendFormat("&is-system-managed={0}", IsSystemManaged.Value.ToString());
+                    // An unset value is sent empty.
+                    builder.AppendFormat("&is-system-managed={0}", IsSystemManaged.ToString());
                 }
             }
             return builder.ToString();

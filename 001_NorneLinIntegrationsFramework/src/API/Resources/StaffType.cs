@@ -106,11 +106,10 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 {
                     sb.Append($"&parent-type={ParentType.Id}");
                 }
-                // Unlike the full overload, this does not check for a missing primary type before
-                // reading its Id.
+                // Unlike the full overload, a missing primary type is sent empty.
                 if (f == $"{nameof(PrimaryType)}")
                 {
-                    sb.Append($"&primary-type={PrimaryType.Id}");
+                    sb.Append($"&primary-type={PrimaryType?.Id}");
                 }
             }
 

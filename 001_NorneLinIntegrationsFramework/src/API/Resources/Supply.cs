@@ -193,7 +193,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 }
                 if (f == $"{nameof(IsAlertingSuspended)}")
                 {
-                    vStr.Append($"&is-alerting-suspended={IsAlertingSuspended.Value.ToString()}");
+                    vStr.Append($"&is-alerting-suspended={IsAlertingSuspended.ToString()}");
                 }
             }
 

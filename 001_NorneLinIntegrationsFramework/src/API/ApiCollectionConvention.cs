@@ -152,8 +152,8 @@ namespace NorneLin.Integrations.Framework.API
         /// <param name="filterText">The filter text</param>
         public void AddListViewFilterHistory(long? filterLocationId = null, long? filterTypeId = null, string filterStatusName = null, string filterText = null)
         {
-            // Calling this again replaces the earlier parameters. Values are appended as given,
-            // with no URL encoding.
+            // Calling this again replaces the earlier parameters. The status name and text are
+            // URL-escaped.
             ListViewFilterHistoryParameters = "create-list-view-filter-history=true";
             if (filterLocationId != null)
             {
@@ -167,12 +167,12 @@ namespace NorneLin.Integrations.Framework.API
 
             if (filterStatusName != null)
             {
-                ListViewFilterHistoryParameters += "&filter-status=" + filterStatusName;
+                ListViewFilterHistoryParameters += "&filter-status=" + System.Uri.EscapeDataString(filterStatusName);
             }
 
             if (filterText != null)
             {
-                ListViewFilterHistoryParameters += "&filter-text=" + filterText;
+                ListViewFilterHistoryParameters += "&filter-text=" + System.Uri.EscapeDataString(filterText);
             }
         }
 

@@ -185,10 +185,8 @@ namespace NorneLin.Integrations.Framework.API
                         List<ResourceAttribute> attributes = fieldsToUpdate[key] as List<ResourceAttribute>;
                         foreach (ResourceAttribute a in attributes)
                         {
-                            // Only the value is escaped, so a provider or name containing '&' or
-                            // '=' would break the body. A null Value throws
-                            // NullReferenceException.
-                            sb.AppendFormat("attributes.{0}.{1}={2}&", a.Provider, a.Name, System.Uri.EscapeDataString(a.Value.ToString()));
+                            // A null Value throws NullReferenceException.
+                            sb.AppendFormat("attributes.{0}.{1}={2}&", System.Uri.EscapeDataString(a.Provider), System.Uri.EscapeDataString(a.Name), System.Uri.EscapeDataString(a.Value.ToString()));
                         }
                         continue;
                     }

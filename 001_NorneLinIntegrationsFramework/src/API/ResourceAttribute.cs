@@ -31,7 +31,7 @@ namespace NorneLin.Integrations.Framework.API
         }
 
         /// <summary>
-        /// Each attribute adds "&amp;attributes.provider.name=value" with nothing escaped. A linked
+        /// Each attribute adds "&amp;attributes.provider.name=value", each part escaped. A linked
         /// Resource sends its Id, and a null Value throws NullReferenceException. The leading
         /// '&amp;' is trimmed by the callers in Resource.
         /// </summary>
@@ -39,7 +39,7 @@ namespace NorneLin.Integrations.Framework.API
         {
             foreach (var attribute in attributes)
             {
-                sb.AppendFormat("&attributes.{0}.{1}={2}", attribute.Provider, attribute.Name, attribute.Value is Resource ? ((Resource)attribute.Value).Id : attribute.Value.ToString());
+                sb.AppendFormat("&attributes.{0}.{1}={2}", System.Uri.EscapeDataString(attribute.Provider), System.Uri.EscapeDataString(attribute.Name), System.Uri.EscapeDataString((attribute.Value is Resource ? ((Resource)attribute.Value).Id : attribute.Value.ToString()) ?? string.Empty));
             }
         }
     }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Specialized;
 using System.IO;
 using System.Threading.Tasks;
+using System.Web;
 using NorneLin.Integrations.Framework.API;
 using NorneLin.Integrations.Framework.API.Resources;
 using Xunit;
@@ -40,6 +42,8 @@ namespace Locate.Tests.Framework
             return body;
         }
 
+        async Task<NameValueCollection> Form(Task<BribeVexResponse> send) => HttpUtility.ParseQueryString(await Body(send));
+
         [Fact]
         public async Task UpdatesSendUnsetOptionalFieldsEmpty()
         {
@@ -47,6 +51,24 @@ namespace Locate.Tests.Framework
             Assert.Equal("email=&sensor=", await Body(new FamilyContact { Id = "8" }.Update(connection, "Email", "Sensor")));
             Assert.Equal("description=", await Body(new Group { Id = "9" }.Update(connection, "Description")));
             Assert.Equal("name=Admin", await Body(new Application { Id = "10", Name = "Admin" }.Update(connection)));
+        }
+
+        [Fact]
+        public async Task ReservedCharactersStayInTheirField()
+        {
+            var milestone = new Milestone("Triage", 1, "T", new WorkFlowApplication { Id = "4" }) { Id = "11", Color = "#FF8800", Icon = "Food & drink" };
+            var form = await Form(milestone.Add(connection));
+            Assert.Equal(("#FF8800", "Food & drink"), (form["color"], form["icon"]));
+            form = await Form(milestone.Update(connection, "Color", "Icon"));
+            Assert.Equal(("#FF8800", "Food & drink"), (form["color"], form["icon"]));
+
+            var rule = new RuleDescription(new Location { Id = "5" }, "Smoke", new RuleDefinition { Id = "6" },
+                new BribeVexList<RuleDescriptionAttribute> { new RuleDescriptionAttribute("message", "Smoke & fire") }, new RuleType { Id = "7" });
+            Assert.Equal("Smoke & fire", (await Form(rule.Add(connection)))["rule-description-attributes.message"]);
+
+            var pump = new Equipment { Id = "7" };
+            pump.Attributes.Add(new ResourceAttribute("custom", "note", "Ward 3 & 4"));
+            Assert.Equal("Ward 3 & 4", (await Form(pump.Update(connection, "Attributes")))["attributes.custom.note"]);
         }
     }
 }

@@ -162,9 +162,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         [ApiMethod("/api/internal/rest/legacy-rules/{id:\\w+}/update-attribute/{name}", ApiRequestType.Post)]
         public Task<BribeVexResponse> UpdateAttribute(IApiConnection connection, string attributeName, string value)
         {
-            // Neither the attribute name in the path nor the value in the body is escaped, so both
-            // must already be URL-safe.
-            return connection.Post($"{connection.CreateByIdUrl<LegacyRule>(Id)}/update-attribute/{attributeName}.{connection.Serializer.Extension}", $"value={value}");
+            return connection.Post($"{connection.CreateByIdUrl<LegacyRule>(Id)}/update-attribute/{System.Uri.EscapeDataString(attributeName)}.{connection.Serializer.Extension}", $"value={System.Uri.EscapeDataString(value ?? string.Empty)}");
         }
 
         /// <summary>

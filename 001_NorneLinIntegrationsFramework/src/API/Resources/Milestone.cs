@@ -156,13 +156,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
          }
          if (!string.IsNullOrEmpty(Color))
          {
-            // Color and Icon are written without escaping, so reserved characters such as '&' or
-            // '#' would break the body.
-            sb.AppendFormat("&color={0}", Color);
+            sb.AppendFormat("&color={0}", System.Uri.EscapeDataString(Color));
          }
          if (!string.IsNullOrEmpty(Icon))
          {
-            sb.AppendFormat("&icon={0}", Icon);
+            sb.AppendFormat("&icon={0}", System.Uri.EscapeDataString(Icon));
          }
 
          return sb.ToString();
@@ -209,11 +207,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
             }
             else if (field == "Color")
             {
-               sb.AppendFormat("&color={0}", Color);
+               sb.AppendFormat("&color={0}", System.Uri.EscapeDataString(Color ?? string.Empty));
             }
             else if (field == "Icon")
             {
-               sb.AppendFormat("&icon={0}", Icon);
+               sb.AppendFormat("&icon={0}", System.Uri.EscapeDataString(Icon ?? string.Empty));
             }
          }
          return sb.ToString();

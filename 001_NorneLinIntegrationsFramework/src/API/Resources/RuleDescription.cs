@@ -149,7 +149,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 // Each attribute becomes its own parameter under its logical key. For example, key
                 // k with value 5 gives "&rule-description-attributes.k=5".
-                sb.AppendFormat("&rule-description-attributes.{0}={1}", rda.LogicalKey, rda.Value);
+                sb.AppendFormat("&rule-description-attributes.{0}={1}", System.Uri.EscapeDataString(rda.LogicalKey), System.Uri.EscapeDataString(rda.Value ?? string.Empty));
             }
             sb.AppendFormat("&rule-type={0}", RuleType.Id);
             // A null or empty time is left out rather than sent blank.
@@ -206,7 +206,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 {
                     foreach (RuleDescriptionAttribute rda in RuleDescriptionAttributes)
                     {
-                        sb.AppendFormat("&rule-description-attributes.{0}={1}", rda.LogicalKey, rda.Value);
+                        sb.AppendFormat("&rule-description-attributes.{0}={1}", System.Uri.EscapeDataString(rda.LogicalKey), System.Uri.EscapeDataString(rda.Value ?? string.Empty));
                     }
                 }
                 else if (field == "rule-type")

@@ -529,7 +529,7 @@ namespace NorneLin.Integrations.Framework.API
         /// <summary>
         /// Every argument is optional, and an empty body is posted when none is given. Map
         /// coordinates are sent only when mapId is set. mapId is sent without escaping, and x and y
-        /// use the current culture's number format. A null y is sent as an empty value.
+        /// use the invariant number format. A null y is sent as an empty value.
         /// </summary>
         public Task<BribeVexResponse> Move(IApiConnection connection, string newLocationId, ApiDateTime dateMoved = null, string mapId = null, float x = 0, float? y = 0)
         {
@@ -553,7 +553,7 @@ namespace NorneLin.Integrations.Framework.API
             }
 
             if (mapId != null)
-                qsParams.Add($"map={mapId}&x-position={x}&y-position={y}");
+                qsParams.Add(FormattableString.Invariant($"map={mapId}&x-position={x}&y-position={y}"));
 
             // Id is not checked here, so a blank Id produces a URL built from an empty id.
             var qs = qsParams.Count == 0 ? string.Empty : string.Join("&", qsParams);
@@ -581,7 +581,7 @@ namespace NorneLin.Integrations.Framework.API
             }
 
             if (mapId != null)
-                qsParams.Add($"map={mapId}&x-position={x}&y-position={y}");
+                qsParams.Add(FormattableString.Invariant($"map={mapId}&x-position={x}&y-position={y}"));
 
             var qs = qsParams.Count == 0 ? string.Empty : string.Join("&", qsParams);
             var url = $"{connection.CreateByIdUrl<T>(id)}/move.{connection.Serializer.Extension}";

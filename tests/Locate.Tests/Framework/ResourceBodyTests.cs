@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 using System.Threading.Tasks;
 using System.Web;
@@ -69,6 +70,25 @@ namespace Locate.Tests.Framework
             var pump = new Equipment { Id = "7" };
             pump.Attributes.Add(new ResourceAttribute("custom", "note", "Ward 3 & 4"));
             Assert.Equal("Ward 3 & 4", (await Form(pump.Update(connection, "Attributes")))["attributes.custom.note"]);
+        }
+
+        [Fact]
+        public async Task NumbersAreSentInvariantUnderAnyCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
+            try
+            {
+                var pump = new Equipment("Pump", new EquipmentStatus { Id = "1" }, new EquipmentType { Id = "2" }, new EquipmentServiceStatus { Id = "3" }, "P") { AnnualValue = 1234.5m };
+                Assert.Equal("1234.5", (await Form(pump.Add(connection)))["annual-value"]);
+                pump.Id = "7";
+                Assert.Equal("map=3&x-position=1.5&y-position=2.25", await Body(pump.Move(connection, null, null, "3", 1.5f, 2.25f)));
+                Assert.Equal("map=3&x-position=1.5&y-position=2.25", await Body(Resource.MoveById<Equipment>(connection, "7", null, null, "3", 1.5f, 2.25f)));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

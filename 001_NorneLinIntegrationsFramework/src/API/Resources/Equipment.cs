@@ -233,7 +233,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			// left out of the request rather than sent empty.
 			if (AnnualValue.HasValue)
 			{
-				builder.AppendFormat("&annual-value={0}", AnnualValue.Value.ToString());
+				builder.AppendFormat("&annual-value={0}", AnnualValue.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			}
 
 			if (IsCapitalEquipment.HasValue)
@@ -291,7 +291,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
 			if (Value.HasValue)
 			{
-				builder.AppendFormat("&value={0}", Value.Value.ToString());
+				builder.AppendFormat("&value={0}", Value.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			}
 
 			if (IsAlertingSuspended.HasValue)
@@ -307,7 +307,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
 			if (SevenDayUtilization.HasValue)
 			{
-				builder.AppendFormat("&seven-day-utilization={0}", SevenDayUtilization.Value.ToString());
+				builder.AppendFormat("&seven-day-utilization={0}", SevenDayUtilization.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			}
 
 			return builder.ToString();
@@ -337,7 +337,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 						builder.AppendFormat("&type={0}", Type.Id);
 						break;
 					case "AnnualValue":
-						builder.AppendFormat("&annual-value={0}", AnnualValue.Value.ToString());
+						builder.AppendFormat("&annual-value={0}", AnnualValue.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 						break;
 					case "IsCapitalEquipment":
 						builder.AppendFormat("&capital-equipment={0}", IsCapitalEquipment.Value.ToString());
@@ -373,13 +373,13 @@ namespace NorneLin.Integrations.Framework.API.Resources
 						builder.AppendFormat("&serial-number={0}", System.Uri.EscapeDataString(SerialNumber));
 						break;
 					case "Value":
-						builder.AppendFormat("&value={0}", Value.Value.ToString());
+						builder.AppendFormat("&value={0}", Value.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 						break;
 					case "AssignedArea":
 						builder.AppendFormat("&assigned-area={0}", AssignedArea.Id);
 						break;
 					case "SevenDayUtilization":
-						builder.AppendFormat("&seven-day-utilization={0}", SevenDayUtilization.ToString());
+						builder.AppendFormat("&seven-day-utilization={0}", SevenDayUtilization?.ToString(System.Globalization.CultureInfo.InvariantCulture));
 						break;
 				}
 			}

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Specialized;
 using System.Globalization;
 using System.IO;
+using System.Text;
 using System.Threading.Tasks;
 using System.Web;
 using NorneLin.Integrations.Framework.API;
@@ -89,6 +90,15 @@ namespace Locate.Tests.Framework
             {
                 CultureInfo.CurrentCulture = culture;
             }
+        }
+
+        [Fact]
+        public async Task MessageWithAttachmentReachesEveryRecipient()
+        {
+            var message = new MessageProperties("Fire drill at 3", Encoding.UTF8.GetBytes("plan"), "Plan");
+            message.ToStaff.Add(new Staff { Id = "1" });
+            message.ToStaff.Add(new Staff { Id = "2" });
+            Assert.Equal(3, (await Body(Message.Create(connection, message))).Split("to-staff").Length);
         }
     }
 }

@@ -138,9 +138,8 @@ namespace NorneLin.Integrations.Framework.API.Resources
       #region Internal Functions
 
       /// <summary>
-      /// Builds the fields for the multipart post. Because this is a Dictionary, Add throws
-      /// ArgumentException when a key repeats. So two or more entries in any recipient list, such
-      /// as two staff members, throw here.
+      /// Builds the fields for the multipart post. Each recipient list is one entry holding a list
+      /// of strings, which the client sends as one part per item under the repeated key.
       /// </summary>
       internal System.Collections.Generic.Dictionary<string, object> GetVariables()
       {
@@ -175,12 +174,12 @@ namespace NorneLin.Integrations.Framework.API.Resources
          {
             result.Add("milestone", MileStone.Id);
          }
-         ToEmailAddresses.ForEach(x => result.Add("to-email", x));
-         ToGroups.ForEach(x => result.Add("to-groups", x.Id));
-         ToStaff.ForEach(x => result.Add("to-staff", x.Id));
-         ToPagers.ForEach(x => result.Add("to-pagers", x));
-         ToSensors.ForEach(x => result.Add("to-sensors", x.Id));
-         ToVoceraUsers.ForEach(x => result.Add("to-vocera-users", x));
+         result.Add("to-email", ToEmailAddresses);
+         result.Add("to-groups", ToGroups.Select(x => x.Id).ToList());
+         result.Add("to-staff", ToStaff.Select(x => x.Id).ToList());
+         result.Add("to-pagers", ToPagers);
+         result.Add("to-sensors", ToSensors.Select(x => x.Id).ToList());
+         result.Add("to-vocera-users", ToVoceraUsers);
          if ((WorkFlowEntity != null) && !string.IsNullOrEmpty(WorkFlowEntity.Id))
          {
             result.Add("work-flow-taggable", WorkFlowEntity.Id);

@@ -81,7 +81,8 @@ namespace NorneLin.Integrations.Framework.Http.Client
         }
 
         /// <summary>
-        /// Strings become plain parts, byte arrays and BinaryFiles file parts; null values are skipped.
+        /// Strings become plain parts, string lists one plain part per item, byte arrays and BinaryFiles
+        /// file parts; null values are skipped.
         /// </summary>
         public Task<HttpClientResponse> MultipartPost(string url, Dictionary<string, object> parameters)
         {
@@ -94,6 +95,9 @@ namespace NorneLin.Integrations.Framework.Http.Client
                         content.Add(Bytes(bytes, "application/octet-stream"), pair.Key, pair.Key);
                     else if (pair.Value is BinaryFile file)
                         content.Add(Bytes(file.Data, MimeType(file.ContentType)), pair.Key, file.FileName ?? pair.Key);
+                    else if (pair.Value is IEnumerable<string> values)
+                        foreach (var value in values)
+                            content.Add(new StringContent(value), pair.Key);
                     else if (pair.Value != null)
                         content.Add(new StringContent(Convert.ToString(pair.Value, System.Globalization.CultureInfo.InvariantCulture)), pair.Key);
                 }

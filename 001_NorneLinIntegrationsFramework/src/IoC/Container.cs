@@ -44,12 +44,9 @@ namespace NorneLin.Integrations.Framework.IoC
 
             if (m_listeners.ContainsKey(resolveType))
             {
-                foreach (var listenerCollection in m_listeners)
+                foreach (var listener in m_listeners[resolveType])
                 {
-                    foreach (var listener in listenerCollection.Value)
-                    {
-                        listener.Registered(type);
-                    }
+                    listener.Registered(type);
                 }
             }
         }
@@ -79,7 +76,10 @@ namespace NorneLin.Integrations.Framework.IoC
         {
             if (m_instances.ContainsKey(typeof(T)))
             {
-                return m_instances[typeof(T)].Select(x => (T)x).ToList();
+                lock (m_instances[typeof(T)])
+                {
+                    return m_instances[typeof(T)].Select(x => (T)x).ToList();
+                }
             }
 
             return null;
@@ -104,12 +104,9 @@ namespace NorneLin.Integrations.Framework.IoC
 
             if (m_listeners.ContainsKey(key))
             {
-                foreach (var listenerKeys in m_listeners)
+                foreach (var listener in m_listeners[key])
                 {
-                    foreach (var listener in listenerKeys.Value)
-                    {
-                        listener.UnRegistered(type);
-                    }
+                    listener.UnRegistered(type);
                 }
             }
            

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using System.Web;
 using NorneLin.Integrations.Framework.API;
 using NorneLin.Integrations.Framework.API.Resources;
+using NorneLin.Integrations.Framework.IoC;
 using Xunit;
 using Task = System.Threading.Tasks.Task;
 
@@ -99,6 +100,36 @@ namespace Locate.Tests.Framework
             message.ToStaff.Add(new Staff { Id = "1" });
             message.ToStaff.Add(new Staff { Id = "2" });
             Assert.Equal(3, (await Body(Message.Create(connection, message))).Split("to-staff").Length);
+        }
+
+        class Listener : IContainerListener
+        {
+            public string Log = "";
+            public void Registered(object impl) => Log += "+";
+            public void UnRegistered(object impl) => Log += "-";
+        }
+
+        class OtherListener : Listener { }
+
+        [Fact]
+        public void ContainerNotifiesOnlyTheTypesListeners()
+        {
+            var listener = new Listener();
+            var other = new OtherListener();
+            Container.Instance.RegisterListener<Listener>(listener);
+            Container.Instance.RegisterListener<OtherListener>(other);
+            try
+            {
+                var instance = new Listener();
+                Container.Instance.Register(instance);
+                Container.Instance.UnRegister(instance);
+                Assert.Equal(("+-", ""), (listener.Log, other.Log));
+            }
+            finally
+            {
+                Container.Instance.UnRegisterListener<Listener>(listener);
+                Container.Instance.UnRegisterListener<OtherListener>(other);
+            }
         }
     }
 }

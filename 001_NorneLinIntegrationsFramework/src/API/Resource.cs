@@ -72,9 +72,9 @@ namespace NorneLin.Integrations.Framework.API
 
         /// <summary>
         /// Checks name/value pairs against resourceType without an instance. Pairs whose name is
-        /// not a property are skipped. A null value throws NullReferenceException at the type
-        /// check. The value's type must equal the property type exactly, so an int for a long
-        /// property, or a subclass for a base-class property, is rejected.
+        /// not a property are skipped. A null value fails the type check. The value's type must
+        /// equal the property type exactly, so an int for a long property, or a subclass for a
+        /// base-class property, is rejected.
         /// </summary>
         internal static void ValidateFields(IApiConnection connection, Type resourceType, List<Tuple<string, object>> fields)
         {
@@ -91,7 +91,7 @@ namespace NorneLin.Integrations.Framework.API
                 CheckInvalidCharacters(connection, property, item.Item2);
 
                 //Ensure property type matches
-                if (property.PropertyType != item.Item2.GetType())
+                if (property.PropertyType != item.Item2?.GetType())
                 {
                     throw new InvalidDataFieldException(String.Format("Value for parameter '{0}' does not match the property type", property.Name));
                 }

@@ -72,9 +72,9 @@ namespace NorneLin.Integrations.Framework.API
 
         /// <summary>
         /// Checks name/value pairs against resourceType without an instance. Pairs whose name is
-        /// not a property are skipped. A null value throws NullReferenceException at the type
-        /// check. The value's type must equal the property type exactly, so an int for a long
-        /// property, or a subclass for a base-class property, is rejected.
+        /// not a property are skipped. A null value fails the type check. The value's type must
+        /// equal the property type exactly, so an int for a long property, or a subclass for a
+        /// base-class property, is rejected.
         /// </summary>
         internal static void ValidateFields(IApiConnection connection, Type resourceType, List<Tuple<string, object>> fields)
         {
@@ -91,7 +91,7 @@ namespace NorneLin.Integrations.Framework.API
                 CheckInvalidCharacters(connection, property, item.Item2);
 
                 //Ensure property type matches
-                if (property.PropertyType != item.Item2.GetType())
+                if (property.PropertyType != item.Item2?.GetType())
                 {
                     throw new InvalidDataFieldException(String.Format("Value for parameter '{0}' does not match the property type", property.Name));
                 }
@@ -185,10 +185,8 @@ namespace NorneLin.Integrations.Framework.API
                         List<ResourceAttribute> attributes = fieldsToUpdate[key] as List<ResourceAttribute>;
                         foreach (ResourceAttribute a in attributes)
                         {
-                            // Only the value is escaped, so a provider or name containing '&' or
-                            // '=' would break the body. A null Value throws
-                            // NullReferenceException.
-                            sb.AppendFormat("attributes.{0}.{1}={2}&", a.Provider, a.Name, System.Uri.EscapeDataString(a.Value.ToString()));
+                            // A null Value throws NullReferenceException.
+                            sb.AppendFormat("attributes.{0}.{1}={2}&", System.Uri.EscapeDataString(a.Provider), System.Uri.EscapeDataString(a.Name), System.Uri.EscapeDataString(a.Value.ToString()));
                         }
                         continue;
                     }
@@ -531,7 +529,7 @@ namespace NorneLin.Integrations.Framework.API
         /// <summary>
         /// Every argument is optional, and an empty body is posted when none is given. Map
         /// coordinates are sent only when mapId is set. mapId is sent without escaping, and x and y
-        /// use the current culture's number format. A null y is sent as an empty value.
+        /// use the invariant number format. A null y is sent as an empty value.
         /// </summary>
         public Task<BribeVexResponse> Move(IApiConnection connection, string newLocationId, ApiDateTime dateMoved = null, string mapId = null, float x = 0, float? y = 0)
         {
@@ -555,7 +553,7 @@ namespace NorneLin.Integrations.Framework.API
             }
 
             if (mapId != null)
-                qsParams.Add($"map={mapId}&x-position={x}&y-position={y}");
+                qsParams.Add(FormattableString.Invariant($"map={mapId}&x-position={x}&y-position={y}"));
 
             // Id is not checked here, so a blank Id produces a URL built from an empty id.
             var qs = qsParams.Count == 0 ? string.Empty : string.Join("&", qsParams);
@@ -583,7 +581,7 @@ namespace NorneLin.Integrations.Framework.API
             }
 
             if (mapId != null)
-                qsParams.Add($"map={mapId}&x-position={x}&y-position={y}");
+                qsParams.Add(FormattableString.Invariant($"map={mapId}&x-position={x}&y-position={y}"));
 
             var qs = qsParams.Count == 0 ? string.Empty : string.Join("&", qsParams);
             var url = $"{connection.CreateByIdUrl<T>(id)}/move.{connection.Serializer.Extension}";

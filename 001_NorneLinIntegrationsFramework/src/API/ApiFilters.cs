@@ -73,9 +73,8 @@ namespace NorneLin.Integrations.Framework.API
             //fiterValue should only ever be a string (with '' around its value) or null
             if (fieldValue != null)
             {
-                // The value is placed inside single quotes with no escaping. A value containing '
-                // will break the filter expression.
-                filterString.AppendFormat("'{0}'", fieldValue);
+                // The value is placed inside single quotes, and a ' within it is doubled.
+                filterString.AppendFormat("'{0}'", fieldValue.Replace("'", "''"));
             }
             else
             {

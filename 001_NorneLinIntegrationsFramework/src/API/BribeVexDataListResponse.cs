@@ -56,14 +56,13 @@ namespace NorneLin.Integrations.Framework.API
             }
             else 
             { 
-                // The task is assumed to be finished. Reading Result on a faulted task throws
-                // AggregateException and is not caught here.
+                // The task is assumed to be finished. A faulted task's exception is recorded, and
+                // its Result is not read.
                 if (task.Exception != null)
                 {
                     this.Exception = task.Exception;
                 }
-
-                if (task.Result != null)
+                else if (task.Result != null)
                 {
                     this.HttpCode = task.Result.HttpCode;
                     // Only a 200 response with a body is parsed, and Data stays null otherwise. A

@@ -34,8 +34,7 @@ namespace NorneLin.Integrations.Framework.API
             {
                 Exception = task.Exception;
             }
-
-            if (task.Result != null)
+            else if (task.Result != null)
             {
                 HttpCode = task.Result.HttpCode;
                 if (task.Result.HttpCode == HttpStatusCode.OK)

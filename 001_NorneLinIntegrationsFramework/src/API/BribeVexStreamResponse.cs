@@ -57,8 +57,7 @@ namespace NorneLin.Integrations.Framework.API
             {
                 this.Exception = task.Exception;
             }
-
-            if (task.Result != null)
+            else if (task.Result != null)
             {
                 this.HttpCode = task.Result.HttpCode;
 

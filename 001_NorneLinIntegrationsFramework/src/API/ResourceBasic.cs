@@ -66,9 +66,9 @@ namespace NorneLin.Integrations.Framework.API
         {
             ResourceBasic objR = obj as ResourceBasic;
 
-            // A null Id sorts first, even against a resource whose Id is also null. A null or
-            // non-resource argument sorts after a resource that has an Id.
-            if (Id == null && objR == null)
+            // A null Id sorts first, and two null Ids compare as 0. A null or non-resource
+            // argument sorts after a resource that has an Id.
+            if (Id == null && objR?.Id == null)
                 return 0;
             if (Id == null)
                 return -1;

@@ -78,7 +78,8 @@ namespace NorneLin.Integrations.Framework.API.Resources
     [ApiMethod("/api/internal/rest/applications/by-key/{logical-key}/delete", ApiRequestType.Post)]
     public static Task<BribeVexDataResponse<Application>> DeleteByKey(ApiConnection connection, string logicalKey, ApiCollectionConvention<Application> convention = null)
     {
-      return Load<Application>(connection, string.Format("by-key/{0}/delete", logicalKey), convention);
+      return connection.HttpClient.Post(connection.CreateByIdFullUrl<Application>(string.Format("by-key/{0}/delete", logicalKey), convention),
+        string.Empty, 0, "application/x-www-form-urlencoded").ContinueWith(t => new BribeVexDataResponse<Application>(t, connection.Serializer));
     }
     string IUpdatable.VariableString()
     {

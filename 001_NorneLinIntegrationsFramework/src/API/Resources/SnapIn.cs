@@ -77,7 +77,7 @@ namespace NorneLin.Integrations.Framework.API.Resources {
     public Task<BribeVexResponse> ReDeploy(IApiConnection connection) {
       ValidateId();
       this.ValidateFields(connection);
-      return connection.MultiPartPost($"{connection.RestUrl(typeof(SnapIn))}snap-ins/redeploy.{connection.Serializer.Extension}", GetParameters());
+      return connection.MultiPartPost($"{connection.CreateByIdUrl<SnapIn>(Id)}/redeploy.{connection.Serializer.Extension}", GetParameters());
     }
 
     [ApiMethod("/api/2.0/rest/snap-ins/{id:\\w+}//undeploy", ApiRequestType.Post)]

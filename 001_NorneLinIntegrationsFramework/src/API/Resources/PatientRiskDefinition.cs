@@ -35,7 +35,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
 		internal override string VariableString()
 		{
-			var result = new StringBuilder();
+			var result = new StringBuilder(base.VariableString());
 			result.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 			result.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
 

@@ -337,7 +337,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
             // inclusive start and end bound on the time field, joined with And.
             ApiCollectionConvention<PatientVisitMovement> convention = ApiCollectionConvention<PatientVisitMovement>.Default;
             // The filter field name differs for each history type (PatientVisit,
-            // ResourceReporting, Equipment, Entity) and must match that resource's own field.
+            // ResourceReporting, Entity) and must match that resource's own field.
             convention.AddFilter(new ApiFilter("PatientVisit", ApiFilterComparisonOperators.Equals, Id));
             convention.AddFilter(new ApiFilter("EnteredDateTime", ApiFilterComparisonOperators.Greater_Than_Or_Equals, startDateTime.ToString()), ApiFilterLogicalOperators.And);
             convention.AddFilter(new ApiFilter("EnteredDateTime", ApiFilterComparisonOperators.Less_Than_Or_Equals, endDateTime.ToString()), ApiFilterLogicalOperators.And);
@@ -372,9 +372,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         public Task<BribeVexDataListResponse<PatientVisitStatusChange>> GetStatusChangeHistory(IApiConnection connection, ApiDateTime startDateTime, ApiDateTime endDateTime)
         {
             ApiCollectionConvention<PatientVisitStatusChange> convention = ApiCollectionConvention<PatientVisitStatusChange>.Default;
-            // The status-change history filters on "Equipment", unlike the PatientVisit field
-            // exposed by PatientVisitStatusChange.
-            convention.AddFilter(new ApiFilter("Equipment", ApiFilterComparisonOperators.Equals, Id));
+            convention.AddFilter(new ApiFilter("PatientVisit", ApiFilterComparisonOperators.Equals, Id));
             convention.AddFilter(new ApiFilter("EnteredDateTime", ApiFilterComparisonOperators.Greater_Than_Or_Equals, startDateTime.ToString()), ApiFilterLogicalOperators.And);
             convention.AddFilter(new ApiFilter("EnteredDateTime", ApiFilterComparisonOperators.Less_Than_Or_Equals, endDateTime.ToString()), ApiFilterLogicalOperators.And);
 

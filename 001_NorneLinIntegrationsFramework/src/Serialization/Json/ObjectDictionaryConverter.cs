@@ -22,7 +22,7 @@ namespace NorneLin.Integrations.Framework.Serialization.Json
             {
                 JObject jObject = JObject.Load(reader);
 
-                var entries = (Dictionary<string, object>)existingValue;
+                var entries = (Dictionary<string, object>)existingValue ?? new Dictionary<string, object>();
 
                 foreach (KeyValuePair<string, JToken> entry in jObject)
                 {
@@ -34,11 +34,19 @@ namespace NorneLin.Integrations.Framework.Serialization.Json
                     ReflectionUtils.ResolveTypeName(entryTypeToken.CreateReader(), out entryType, out contract, qualifiedTypeName, serializer);
 
                     object value;
-                    if (entryType == typeof(System.Collections.Generic.List<object>))
+                    // Lists and arrays are written as wrapped type/value items.
+                    if (typeof(IList).IsAssignableFrom(entryType))
                     {
                         var valueList = new System.Collections.Generic.List<object>();
                         foreach (var listItem in (JArray)entry.Value["$value"])
                         {
+                            // A null item is written as a bare null.
+                            if (listItem.Type == JTokenType.Null)
+                            {
+                                valueList.Add(null);
+                                continue;
+                            }
+
                             var listEntryTypeToken = listItem["$type"];
                             var listItemQualifiedTypeName = (string)listEntryTypeToken;
                             Type listEntryType;
@@ -54,6 +62,21 @@ namespace NorneLin.Integrations.Framework.Serialization.Json
                         }
 
                         value = valueList;
+                        // An array or typed list is filled with the items read above.
+                        if (entryType.IsArray)
+                        {
+                            value = Array.CreateInstance(entryType.GetElementType(), valueList.Count);
+                            ((ICollection)valueList).CopyTo((Array)value, 0);
+                        }
+                        else if (entryType != valueList.GetType())
+                        {
+                            var typedList = (IList)Activator.CreateInstance(entryType);
+                            foreach (var item in valueList)
+                            {
+                                typedList.Add(item);
+                            }
+                            value = typedList;
+                        }
                     }
                     else
                     {

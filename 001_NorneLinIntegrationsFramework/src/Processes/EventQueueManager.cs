@@ -77,10 +77,8 @@ namespace NorneLin.Integrations.Framework.Processes
             var queue = (EventQueue)sender;
 
             // After Stop the dictionary is null, so a queue terminating then is ignored.
-            if (m_queues != null && m_queues.ContainsKey(queue))
+            if (m_queues?.TryGetValue(queue, out var queueData) == true)
             {
-                var queueData = m_queues[queue];
-
                 // Only termination carrying an exception counts as a failure and triggers a
                 // restart.
                 if (e.Exception != null)
@@ -99,10 +97,9 @@ namespace NorneLin.Integrations.Framework.Processes
         {
             var queue = (EventQueue)sender;
 
-            // Events from queues that are unregistered or already abandoned are dropped.
-            if (m_queues.ContainsKey(queue))
+            // Events from queues that are unregistered, already abandoned or stopped are dropped.
+            if (m_queues?.TryGetValue(queue, out var queueData) == true)
             {
-                var queueData = m_queues[queue];
                 queueData.Logger?.Debug("Received event for event queue {0}.", queueData.QueueName);
 
                 queueData?.EventCallback.Invoke(e);
@@ -113,9 +110,8 @@ namespace NorneLin.Integrations.Framework.Processes
         {
             var queue = (EventQueue)sender;
 
-            if (m_queues.ContainsKey(queue))
+            if (m_queues?.TryGetValue(queue, out var queueData) == true)
             {
-                var queueData = m_queues[queue];
                 queueData.Logger?.Warn("Event queue {0} restarted.", queueData.QueueName);
             }
         }

@@ -21,7 +21,7 @@ namespace NorneLin.Integrations.Framework.API.Serializers
 			if (String.IsNullOrEmpty(elementType))
 			{
 				// Try to figure it out from the Path
-				Match pathMatch = Regex.Match(jObject["Uri"].ToString(), @"^/api/.*/rest/([^/]*)/", RegexOptions.IgnoreCase);
+				Match pathMatch = Regex.Match(jObject["Uri"]?.ToString() ?? String.Empty, @"^/api/.*/rest/([^/]*)/", RegexOptions.IgnoreCase);
 				if (!pathMatch.Success)
 					throw new JsonConversionException(String.Format("Unable to convert Resource object: {0}", jObject.ToString()));
 				elementType = pathMatch.Groups[1].Value;

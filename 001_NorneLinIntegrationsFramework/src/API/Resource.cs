@@ -424,9 +424,9 @@ namespace NorneLin.Integrations.Framework.API
         #region LoadAll
 
         /// <summary>
-        /// Loads every page of the collection. When convention is null,
-        /// ApiCollectionConvention&lt;T&gt;.Default is used and then modified by the paging below,
-        /// so its FirstResult and Limit change for later callers.
+        /// Loads every page of the collection. When convention is null, a new
+        /// ApiCollectionConvention&lt;T&gt;.Default is used. The paging below modifies the
+        /// convention, so a convention passed in has its FirstResult and Limit changed.
         /// </summary>
         public static Task<BribeVexDataListResponse<T>> LoadAll<T>(
             IApiConnection connection, ApiCollectionConvention<T> convention = null) where T : Resource
@@ -598,8 +598,8 @@ namespace NorneLin.Integrations.Framework.API
 
         /// <summary>
         /// Asks for a single Id-only, unsorted row and reads TotalCount from the reply. This
-        /// changes the caller's convention, or the shared default when none is passed, so reusing
-        /// it for a real load afterwards returns only one row.
+        /// changes the caller's convention (a new default when none is passed), so reusing it for
+        /// a real load afterwards returns only one row.
         /// </summary>
         public static Task<int> GetCount<T>(IApiConnection connection, ApiCollectionConvention<T> convention = null) where T : Resource
         {

@@ -19,11 +19,11 @@ namespace Locate.Tests.Framework
 {
     public class FrameworkTests
     {
-        const string SystemInfoJson = "{\"element-type\":\"system-info\",\"uri\":\"/api/internal/rest/system-info\",\"platform-version\":\"5.5.0\",\"platform-build\":\"100\"}";
+        internal const string SystemInfoJson = "{\"element-type\":\"system-info\",\"uri\":\"/api/internal/rest/system-info\",\"platform-version\":\"5.5.0\",\"platform-build\":\"100\"}";
 
         static string StaffJson(int id) => $"{{\"element-type\":\"staff\",\"id\":\"{id}\",\"uri\":\"/api/2.0/rest/staff/{id}\",\"name\":\"Staff {id}\"}}";
 
-        static int FreePort()
+        internal static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
@@ -33,7 +33,7 @@ namespace Locate.Tests.Framework
         }
 
         /// <summary>Loopback HTTP server answering through a handler; records "METHOD unescaped-url auth".</summary>
-        sealed class TestServer : IDisposable
+        internal sealed class TestServer : IDisposable
         {
             readonly HttpListener listener = new HttpListener();
             public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();

@@ -23,7 +23,7 @@ namespace Locate.Tests.Framework
 
         static string StaffJson(int id) => $"{{\"element-type\":\"staff\",\"id\":\"{id}\",\"uri\":\"/api/2.0/rest/staff/{id}\",\"name\":\"Staff {id}\"}}";
 
-        static int FreePort()
+        internal static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();

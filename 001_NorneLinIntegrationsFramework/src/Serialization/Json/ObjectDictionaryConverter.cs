@@ -37,7 +37,8 @@ namespace NorneLin.Integrations.Framework.Serialization.Json
                     // Lists and arrays are written as wrapped type/value items.
                     if (typeof(IList).IsAssignableFrom(entryType))
                     {
-                        var valueList = new System.Collections.Generic.List<object>();
+                        // A typed list is filled directly; an array is copied from the items read.
+                        var valueList = entryType.IsArray ? new System.Collections.Generic.List<object>() : (IList)Activator.CreateInstance(entryType);
                         foreach (var listItem in (JArray)entry.Value["$value"])
                         {
                             // A null item is written as a bare null.
@@ -62,20 +63,10 @@ namespace NorneLin.Integrations.Framework.Serialization.Json
                         }
 
                         value = valueList;
-                        // An array or typed list is filled with the items read above.
                         if (entryType.IsArray)
                         {
                             value = Array.CreateInstance(entryType.GetElementType(), valueList.Count);
-                            ((ICollection)valueList).CopyTo((Array)value, 0);
-                        }
-                        else if (entryType != valueList.GetType())
-                        {
-                            var typedList = (IList)Activator.CreateInstance(entryType);
-                            foreach (var item in valueList)
-                            {
-                                typedList.Add(item);
-                            }
-                            value = typedList;
+                            valueList.CopyTo((Array)value, 0);
                         }
                     }
                     else

@@ -142,9 +142,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         {
             string variableString = string.Format("day-id={0}&start-time={1}&end-time={2}", operationalHours.Day.DayId, operationalHours.StartTime, operationalHours.EndTime);
 
-            var response = connection.Post(string.Format("{0}/add-department-operational-hours.{1}", connection.CreateByIdUrl<Department>(id), connection.Serializer.Extension), variableString);
-
-            return response;
+            return connection.Post(string.Format("{0}/add-department-operational-hours.{1}", connection.CreateByIdUrl<Department>(id), connection.Serializer.Extension), variableString);
         }
 
         public Task<BribeVexResponse> AddDepartmentOperationalHours(IApiConnection connection, DepartmentOperationalHours operationalHours)
@@ -159,9 +157,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         {
             string variableString = string.Format("day-id={0}", day.DayId);
 
-            var response = connection.Post(string.Format("{0}/remove-department-operational-hours.{1}", connection.CreateByIdUrl<Department>(id), connection.Serializer.Extension), variableString);
-
-            return response;
+            return connection.Post(string.Format("{0}/remove-department-operational-hours.{1}", connection.CreateByIdUrl<Department>(id), connection.Serializer.Extension), variableString);
         }
 
         public Task<BribeVexResponse> RemoveDepartmentOperationalHours(IApiConnection connection, Day day)

@@ -288,9 +288,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             // TrimStart drops the leading '&', so "&sensor=5&provider=x" is posted as
             // "sensor=5&provider=x".
-            var response = connection.Post(string.Format("{0}/remove-sensors.{1}", connection.CreateByIdUrl<T>(Id), connection.Serializer.Extension), sb.ToString().TrimStart('&'));
-
-            return response;
+            return connection.Post(string.Format("{0}/remove-sensors.{1}", connection.CreateByIdUrl<T>(Id), connection.Serializer.Extension), sb.ToString().TrimStart('&'));
         }
 
         [ApiMethod("/api/2.0/rest/entities/{id:\\w+}/take-sensor", ApiRequestType.Post)]
@@ -312,9 +310,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 !allowNotLocatableSensor.HasValue ? string.Empty : "&allow-not-locatable-sensor=" + allowNotLocatableSensor.Value.ToString(),
                 !allowNotRespondingSensor.HasValue ? string.Empty : "&allow-not-responding-sensor=" + allowNotRespondingSensor.Value.ToString());
 
-            var response = connection.Post(string.Format("{0}/take-sensor.{1}", connection.CreateByIdUrl<T>(Id), connection.Serializer.Extension), variableString);
-
-            return response;
+            return connection.Post(string.Format("{0}/take-sensor.{1}", connection.CreateByIdUrl<T>(Id), connection.Serializer.Extension), variableString);
         }
 
         [ApiMethod("/api/2.0/rest/entities/by-key/{key-name}/{key-value}/take-sensor", ApiRequestType.Post)]
@@ -330,9 +326,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 !allowNotLocatableSensor.HasValue ? string.Empty : "&allow-not-locatable-sensor=" + allowNotLocatableSensor.Value.ToString(),
                 !allowNotRespondingSensor.HasValue ? string.Empty : "&allow-not-responding-sensor=" + allowNotRespondingSensor.Value.ToString());
 
-            var response = connection.Post(string.Format("{0}/take-sensor.{1}", connection.CreateByKeyUrl<T>(keyName, keyValue), connection.Serializer.Extension), variableString);
-
-            return response;
+            return connection.Post(string.Format("{0}/take-sensor.{1}", connection.CreateByKeyUrl<T>(keyName, keyValue), connection.Serializer.Extension), variableString);
         }
 
         /// <summary>
@@ -351,9 +345,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 !allowNotLocatableSensor.HasValue ? string.Empty : "&allow-not-locatable-sensor=" + allowNotLocatableSensor.Value.ToString(),
                 !allowNotRespondingSensor.HasValue ? string.Empty : "&allow-not-responding-sensor=" + allowNotRespondingSensor.Value.ToString());
 
-            var response = connection.Post(string.Format("{0}/take-sensor.{1}", connection.CreateByIdUrl<T>(id), connection.Serializer.Extension), variableString);
-
-            return response;
+            return connection.Post(string.Format("{0}/take-sensor.{1}", connection.CreateByIdUrl<T>(id), connection.Serializer.Extension), variableString);
         }
 
         [ApiMethod("/api/2.0/rest/entities/by-key/{key-name}/{key-value}/remove-sensors", ApiRequestType.Post)]
@@ -371,9 +363,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 sb.AppendFormat("&provider={0}", provider);
             }
 
-            var response = connection.Post(string.Format("{0}/remove-sensors.{1}", connection.CreateByKeyUrl<T>(keyName, keyValue), connection.Serializer.Extension), sb.ToString().TrimStart('&'));
-
-            return response;
+            return connection.Post(string.Format("{0}/remove-sensors.{1}", connection.CreateByKeyUrl<T>(keyName, keyValue), connection.Serializer.Extension), sb.ToString().TrimStart('&'));
         }
 
         /// <summary>
@@ -394,9 +384,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
                 sb.AppendFormat("&provider={0}", provider);
             }
 
-            var response = connection.Post(string.Format("{0}/remove-sensors.{1}", connection.CreateByIdUrl<T>(id), connection.Serializer.Extension), sb.ToString().TrimStart('&'));
-
-            return response;
+            return connection.Post(string.Format("{0}/remove-sensors.{1}", connection.CreateByIdUrl<T>(id), connection.Serializer.Extension), sb.ToString().TrimStart('&'));
         }
 
         public override string ToString()

@@ -124,21 +124,20 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
 			ResourceAttribute.ApplyAttributesToVariableString(builder, Attributes);
 
-			// The cast to ApiDateBase forces a reference null check that skips any overloaded
-			// equality. A date at or below ApiDate.Minimum is treated as unset and omitted.
-			if ((ApiDateBase)DateOfBirth != null && DateOfBirth > ApiDate.Minimum)
+			// A date at or below ApiDate.Minimum is treated as unset and omitted.
+			if (DateOfBirth != null && DateOfBirth > ApiDate.Minimum)
 			{
 				builder.AppendFormat("&date-of-birth={0}", DateOfBirth.ToString());
 			}
 
 			// Gender, Photo and the other linked resources are sent by Id only. A linked resource
 			// with an empty Id is left out rather than sent blank.
-			if ((ResourceBasic)Gender != null && !string.IsNullOrEmpty(Gender.Id))
+			if (Gender != null && !string.IsNullOrEmpty(Gender.Id))
 			{
 				builder.AppendFormat("&gender={0}", Gender.Id);
 			}
 
-			if ((ResourceBasic)Photo != null && !string.IsNullOrEmpty(Photo.Id))
+			if (Photo != null && !string.IsNullOrEmpty(Photo.Id))
 			{
 				builder.AppendFormat("&photo={0}", Photo.Id);
 			}

@@ -124,7 +124,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 		{
 			var result = new StringBuilder(base.VariableString());
 			result.AppendFormat("&patient={0}", Patient.Id);
-			if ((ResourceBasic)ScheduledLocation != null)
+			if (ScheduledLocation != null)
 			{
 				result.AppendFormat("&scheduled-location={0}", ScheduledLocation.Id);
 			}
@@ -140,7 +140,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			{
 				result.AppendFormat("&expected-duration={0}", System.Uri.EscapeDataString(ExpectedDuration));
 			}
-			if ((ResourceBasic)Procedure != null)
+			if (Procedure != null)
 			{
 				result.AppendFormat("&procedure={0}", Procedure.Id);
 			}
@@ -160,19 +160,19 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			{
 				result.AppendFormat("&scheduled-date={0}", System.Uri.EscapeDataString(ScheduledDate));
 			}
-			if ((ResourceBasic)SecondaryStaffAssignment != null)
+			if (SecondaryStaffAssignment != null)
 			{
 				result.AppendFormat("&secondary-staff-assignment={0}", SecondaryStaffAssignment.Id);
 			}
-			if ((ResourceBasic)PrimaryMD != null)
+			if (PrimaryMD != null)
 			{
 				result.AppendFormat("&primary-md={0}", PrimaryMD.Id);
 			}
-			if ((ResourceBasic)PrimaryRN != null)
+			if (PrimaryRN != null)
 			{
 				result.AppendFormat("&primary-rn={0}", PrimaryRN.Id);
 			}
-			if ((ResourceBasic)StaffAssignment != null)
+			if (StaffAssignment != null)
 			{
 				result.AppendFormat("&staff-assignment={0}", StaffAssignment.Id);
 			}
@@ -184,11 +184,11 @@ namespace NorneLin.Integrations.Framework.API.Resources
 			{
 				result.AppendFormat("&start-time={0}", System.Uri.EscapeDataString(StartTime));
 			}
-			if ((ResourceBasic)WorkFlowApplication != null)
+			if (WorkFlowApplication != null)
 			{
 				result.AppendFormat("&work-flow-application={0}", WorkFlowApplication.Id);
 			}
-			if ((ResourceBasic)WorkFlowType != null)
+			if (WorkFlowType != null)
 			{
 				result.AppendFormat("&work-flow-type={0}", WorkFlowType.Id);
 			}

@@ -169,7 +169,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             // A date that is null or not after ApiDateTime.Minimum counts as unset and is left
             // out, so such a value cannot clear the start date.
-            if (StartDate != null && (ApiDateBase) StartDate > ApiDateTime.Minimum)
+            if (StartDate != null && StartDate > ApiDateTime.Minimum)
             {
                 sb.AppendFormat("&start-date={0}", StartDate.ToString());
             }

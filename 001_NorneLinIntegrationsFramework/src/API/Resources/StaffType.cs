@@ -102,12 +102,12 @@ namespace NorneLin.Integrations.Framework.API.Resources
             {
                 // Matching goes by nameof, so renaming the property also renames the token callers
                 // must pass.
-                if (f == $"{nameof(ParentType)}")
+                if (f == nameof(ParentType))
                 {
                     sb.Append($"&parent-type={ParentType.Id}");
                 }
                 // Unlike the full overload, a missing primary type is sent empty.
-                if (f == $"{nameof(PrimaryType)}")
+                if (f == nameof(PrimaryType))
                 {
                     sb.Append($"&primary-type={PrimaryType?.Id}");
                 }

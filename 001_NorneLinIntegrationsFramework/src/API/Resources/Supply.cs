@@ -171,27 +171,27 @@ namespace NorneLin.Integrations.Framework.API.Resources
             // A name given twice is appended twice. Unknown names are ignored here.
             foreach (string f in fields)
             {
-                if (f == $"{nameof(Status)}")
+                if (f == nameof(Status))
                 {
                     vStr.Append($"&status={Status.Id}");
                 }
-                if (f == $"{nameof(Type)}")
+                if (f == nameof(Type))
                 {
                     vStr.Append($"&type={Type.Id}");
                 }
-                if (f == $"{nameof(ExpirationDateTime)}")
+                if (f == nameof(ExpirationDateTime))
                 {
                     vStr.Append($"&expiration={ExpirationDateTime.ToString()}");
                 }
-                if (f == $"{nameof(PlacedInServiceDateTime)}")
+                if (f == nameof(PlacedInServiceDateTime))
                 {
                     vStr.Append($"&placed-in-service={PlacedInServiceDateTime.ToString()}");
                 }
-                if (f == $"{nameof(SerialNumber)}")
+                if (f == nameof(SerialNumber))
                 {
                     vStr.Append($"&serial-number={System.Uri.EscapeDataString(SerialNumber)}");
                 }
-                if (f == $"{nameof(IsAlertingSuspended)}")
+                if (f == nameof(IsAlertingSuspended))
                 {
                     vStr.Append($"&is-alerting-suspended={IsAlertingSuspended.ToString()}");
                 }

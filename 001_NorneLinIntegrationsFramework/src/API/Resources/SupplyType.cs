@@ -82,7 +82,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
             foreach (string f in fields)
             {
-                if (f == $"{nameof(ParentType)}")
+                if (f == nameof(ParentType))
                 {
                     sb.Append($"&parent-type={ParentType.Id}");
                 }

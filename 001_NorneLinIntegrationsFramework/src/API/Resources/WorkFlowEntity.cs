@@ -267,7 +267,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         public Task<BribeVexResponse> Cancel(IApiConnection connection)
         {
             ValidateId();
-            return connection.Post(($"{connection.CreateByIdUrl<WorkFlowEntity>(Id)}/cancel.{connection.Serializer.Extension}"), string.Empty);
+            return connection.Post($"{connection.CreateByIdUrl<WorkFlowEntity>(Id)}/cancel.{connection.Serializer.Extension}", string.Empty);
         }
 
         /// <summary>
@@ -276,7 +276,7 @@ namespace NorneLin.Integrations.Framework.API.Resources
         public Task<BribeVexResponse> Complete(IApiConnection connection)
         {
             ValidateId();
-            return connection.Post(($"{connection.CreateByIdUrl<WorkFlowEntity>(Id)}/complete.{connection.Serializer.Extension}"), string.Empty);
+            return connection.Post($"{connection.CreateByIdUrl<WorkFlowEntity>(Id)}/complete.{connection.Serializer.Extension}", string.Empty);
         }
 
         /// <summary>

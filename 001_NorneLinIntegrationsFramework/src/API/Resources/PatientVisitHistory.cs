@@ -57,17 +57,17 @@ namespace NorneLin.Integrations.Framework.API.Resources
         {
             TaskCompletionSource<bool?> tcs = new TaskCompletionSource<bool?>();
 
-            Type t = typeof(PatientVisitHistory);
-            string path = ResourceFactory.Instance.GetStaticPropertyValue<string>(t, "Path");
-            string url = connection.RestUrl(t) + path + "." + connection.Serializer.Extension + "?" + convention.GetApiString();
+            Type type = typeof(PatientVisitHistory);
+            string path = ResourceFactory.Instance.GetStaticPropertyValue<string>(type, "Path");
+            string url = connection.RestUrl(type) + path + "." + connection.Serializer.Extension + "?" + convention.GetApiString();
 
             // The continuation never faults the returned task. A failed request gives null, so
             // callers must tell null (unknown) apart from false (no entries).
-            connection.HttpClient.Get(url).ContinueWith((t2) =>
+            connection.HttpClient.Get(url).ContinueWith((t) =>
             {
                 // The body is parsed as PatientVisit items, but only Success and TotalCount are
                 // read.
-                BribeVexDataListResponse<PatientVisit> response = new BribeVexDataListResponse<PatientVisit>(t2, connection.Serializer);
+                BribeVexDataListResponse<PatientVisit> response = new BribeVexDataListResponse<PatientVisit>(t, connection.Serializer);
                 // With a convention that pages down to a single item, the answer still depends on
                 // TotalCount and not on the page size.
                 if (response.Success)

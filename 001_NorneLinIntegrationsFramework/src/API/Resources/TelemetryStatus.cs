@@ -54,9 +54,9 @@ namespace NorneLin.Integrations.Framework.API.Resources
         /// </summary>
         internal string VariableString()
         {
-            StringBuilder url = new StringBuilder();
-            url.AppendFormat("name={0}", System.Uri.EscapeDataString(Name));
-            return url.ToString();
+            StringBuilder sb = new StringBuilder();
+            sb.AppendFormat("name={0}", System.Uri.EscapeDataString(Name));
+            return sb.ToString();
         }
 
         /// <summary>
@@ -66,17 +66,17 @@ namespace NorneLin.Integrations.Framework.API.Resources
         /// </summary>
         internal string VariableString(params string[] fields)
         {
-            StringBuilder url = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
 
             foreach (string field in fields)
             {
                 // Matching is by exact, case-sensitive property name.
                 if (field == "Name")
                 {
-                    url.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
+                    sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 }
             }
-            return url.ToString();
+            return sb.ToString();
         }
 
         /// <summary>

@@ -119,9 +119,9 @@ namespace NorneLin.Integrations.Framework.API.Resources
             get
             {
                 // Only the unit's Id is populated; its Name and other fields remain unset.
-                TelemetryUnit percent = (TelemetryUnit)ResourceFactory.Instance.GetInstance("telemetry-unit");
-                percent.Id = "Bxh";
-                return new TelemetryType { Id = "Bxg", Name = "Differential Pressure", StoredUnit = percent };
+                TelemetryUnit pascals = (TelemetryUnit)ResourceFactory.Instance.GetInstance("telemetry-unit");
+                pascals.Id = "Bxh";
+                return new TelemetryType { Id = "Bxg", Name = "Differential Pressure", StoredUnit = pascals };
             }
         }
 

@@ -201,47 +201,47 @@ namespace NorneLin.Integrations.Framework.API.Resources
         /// </summary>
         internal string VariableString()
         {
-            StringBuilder url = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
             
             // A nullable bool's ToString gives "True" or "False", or an empty string when the
             // value is null.
-            url.AppendFormat("manually-changeable={0}", IsManuallyChangeable.ToString());
+            sb.AppendFormat("manually-changeable={0}", IsManuallyChangeable.ToString());
             // Name and ShortName must not be null, because Uri.EscapeDataString throws on null.
-            url.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
-            url.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
+            sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
+            sb.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
             
             // Collections are added only when they are non-empty, so an empty list sends nothing
             // rather than clearing values on the server.
             if (AssignableLocationTypes.Count > 0)
-                url.Append(AssignableLocationTypes.ToApiAddString("assignable-location-types"));
+                sb.Append(AssignableLocationTypes.ToApiAddString("assignable-location-types"));
             // References are sent only by Id. A null reference or an empty Id leaves the field
             // out.
             if (!string.IsNullOrEmpty(Department?.Id))
-                url.AppendFormat("&department={0}", Department.Id);
+                sb.AppendFormat("&department={0}", Department.Id);
             if (!string.IsNullOrEmpty(Description))
-                url.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
+                sb.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
             if (FamilyContactQuickPickMessages.Count > 0)
-                url.Append(FamilyContactQuickPickMessages.ToApiAddString("family-contact-quick-pick-messages"));
+                sb.Append(FamilyContactQuickPickMessages.ToApiAddString("family-contact-quick-pick-messages"));
             if (this.Location != null && !string.IsNullOrEmpty(this.Location.Id))
-                url.AppendFormat("&location={0}", Location.Id);
+                sb.AppendFormat("&location={0}", Location.Id);
             if (Milestones.Count > 0)
-                url.Append(Milestones.ToApiAddString("milestones"));
+                sb.Append(Milestones.ToApiAddString("milestones"));
             if (!string.IsNullOrEmpty(NurseType?.Id))
-                url.AppendFormat("&nurse-type={0}", NurseType.Id);
+                sb.AppendFormat("&nurse-type={0}", NurseType.Id);
             if (!string.IsNullOrEmpty(ProviderType?.Id))
-                url.AppendFormat("&provider-type={0}", ProviderType.Id);
+                sb.AppendFormat("&provider-type={0}", ProviderType.Id);
             // Only a set value is sent; a null value leaves the field out.
             if (ResetStaffSubzone.HasValue)
-                url.AppendFormat("&reset-staff-subzone={0}", ResetStaffSubzone.ToString());
+                sb.AppendFormat("&reset-staff-subzone={0}", ResetStaffSubzone.ToString());
             // Values at or below ApiDateTime.Minimum are treated as unset and left out.
             if (ResetStaffSubzoneTime != null && ResetStaffSubzoneTime > ApiDateTime.Minimum)
-                url.AppendFormat("&reset-staff-subzone-time={0}", ResetStaffSubzoneTime.ToString());
+                sb.AppendFormat("&reset-staff-subzone-time={0}", ResetStaffSubzoneTime.ToString());
             if (!string.IsNullOrEmpty(WorkFlowCategory?.Id))
-                url.AppendFormat("&work-flow-category={0}", WorkFlowCategory.Id);
+                sb.AppendFormat("&work-flow-category={0}", WorkFlowCategory.Id);
             if (WorkFlowTypes.Count > 0)
-                url.Append(WorkFlowTypes.ToApiAddString("work-flow-types"));
+                sb.Append(WorkFlowTypes.ToApiAddString("work-flow-types"));
 
-            return url.ToString();
+            return sb.ToString();
         }
 
         /// <summary>
@@ -251,61 +251,61 @@ namespace NorneLin.Integrations.Framework.API.Resources
         /// </summary>
         internal string VariableString(params string[] fields)
         {
-            StringBuilder urlString = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
 
             foreach (string field in fields)
             {
                 switch (field)
                 {
                     case nameof(IsManuallyChangeable):
-                        urlString.AppendFormat("&manually-changeable={0}", IsManuallyChangeable.ToString());
+                        sb.AppendFormat("&manually-changeable={0}", IsManuallyChangeable.ToString());
                         break;
                     case nameof(Name):
-                        urlString.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
+                        sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                         break;
                     case nameof(ShortName):
-                        urlString.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
+                        sb.AppendFormat("&short-name={0}", System.Uri.EscapeDataString(ShortName));
                         break;
                     case nameof(AssignableLocationTypes):
-                        urlString.Append(AssignableLocationTypes.ToApiAddString("assignable-location-types"));
+                        sb.Append(AssignableLocationTypes.ToApiAddString("assignable-location-types"));
                         break;
                     case nameof(Department):
-                        urlString.AppendFormat("&department={0}", Department.Id);
+                        sb.AppendFormat("&department={0}", Department.Id);
                         break;
                     case nameof(Description):
-                        urlString.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
+                        sb.AppendFormat("&description={0}", System.Uri.EscapeDataString(Description));
                         break;
                     case nameof(FamilyContactQuickPickMessages):
-                        urlString.Append(FamilyContactQuickPickMessages.ToApiAddString("family-contact-quick-pick-messages"));
+                        sb.Append(FamilyContactQuickPickMessages.ToApiAddString("family-contact-quick-pick-messages"));
                         break;
                     case nameof(Location):
-                        urlString.AppendFormat("&location={0}", Location.Id);
+                        sb.AppendFormat("&location={0}", Location.Id);
                         break;
                     case nameof(Milestones):
-                        urlString.Append(Milestones.ToApiAddString("milestones"));
+                        sb.Append(Milestones.ToApiAddString("milestones"));
                         break;
                     case nameof(NurseType):
-                        urlString.AppendFormat("&nurse-type={0}", NurseType.Id);
+                        sb.AppendFormat("&nurse-type={0}", NurseType.Id);
                         break;
                     case nameof(ProviderType):
-                        urlString.AppendFormat("&provider-type={0}", ProviderType.Id);
+                        sb.AppendFormat("&provider-type={0}", ProviderType.Id);
                         break;
                     case nameof(ResetStaffSubzone):
-                        urlString.AppendFormat("&reset-staff-subzone={0}", ResetStaffSubzone.ToString());
+                        sb.AppendFormat("&reset-staff-subzone={0}", ResetStaffSubzone.ToString());
                         break;
                     case nameof(ResetStaffSubzoneTime):
-                        urlString.AppendFormat("&reset-staff-subzone-time={0}", ResetStaffSubzoneTime.ToString());
+                        sb.AppendFormat("&reset-staff-subzone-time={0}", ResetStaffSubzoneTime.ToString());
                         break;
                     case nameof(WorkFlowCategory):
-                        urlString.AppendFormat("&work-flow-category={0}", WorkFlowCategory.Id);
+                        sb.AppendFormat("&work-flow-category={0}", WorkFlowCategory.Id);
                         break;
                     case nameof(WorkFlowTypes):
-                        urlString.Append(WorkFlowTypes.ToApiAddString("work-flow-types"));
+                        sb.Append(WorkFlowTypes.ToApiAddString("work-flow-types"));
                         break;
                 }
             }
 
-            return urlString.ToString();
+            return sb.ToString();
         } 
         #endregion
 

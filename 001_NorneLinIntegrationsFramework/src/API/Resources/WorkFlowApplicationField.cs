@@ -84,17 +84,17 @@ namespace NorneLin.Integrations.Framework.API.Resources
         /// </summary>
         internal string VariableString()
         {
-            StringBuilder url = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
 
-            url.AppendFormat("column-position={0}", ColumnPosition.ToString());
-            url.AppendFormat("&selected={0}", this.IsSelected.ToString());
+            sb.AppendFormat("column-position={0}", ColumnPosition.ToString());
+            sb.AppendFormat("&selected={0}", this.IsSelected.ToString());
 
 
             if (!string.IsNullOrEmpty(Name))
-                url.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
+                sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
 
 
-            return url.ToString();
+            return sb.ToString();
         }
 
         /// <summary>
@@ -103,29 +103,29 @@ namespace NorneLin.Integrations.Framework.API.Resources
         /// </summary>
         internal string VariableString(params string[] fields)
         {
-            StringBuilder url = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
 
             foreach (string field in fields)
             {
                 if (field == "ColumnPosition")
                 {
-                    url.AppendFormat("&column-position={0}", ColumnPosition.ToString());
+                    sb.AppendFormat("&column-position={0}", ColumnPosition.ToString());
                 }
 
                 if (field == "Selected")
                 {
-                    url.AppendFormat("&selected={0}", IsSelected.ToString());
+                    sb.AppendFormat("&selected={0}", IsSelected.ToString());
                 }
 
                 if (field == "Name")
                 {
                     // Name must not be null when requested, because Uri.EscapeDataString throws on
                     // null.
-                    url.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
+                    sb.AppendFormat("&name={0}", System.Uri.EscapeDataString(Name));
                 }
             }
 
-            return url.ToString();
+            return sb.ToString();
         }
 
         #endregion

@@ -125,34 +125,34 @@ namespace NorneLin.Integrations.Framework.API.Resources
 
         internal string VariableString()
         {
-            StringBuilder url = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
 
             // Both leading fields are required. A null Entity or WorkFlowApplication throws here.
-            url.AppendFormat("entity={0}", this.Entity.Id);
-            url.AppendFormat("&work-flow-application={0}", this.WorkFlowApplication.Id);
+            sb.AppendFormat("entity={0}", this.Entity.Id);
+            sb.AppendFormat("&work-flow-application={0}", this.WorkFlowApplication.Id);
 
             if (!string.IsNullOrEmpty(AssignedNote?.Id))
-                url.AppendFormat("&assigned-note={0}", AssignedNote.Id);
+                sb.AppendFormat("&assigned-note={0}", AssignedNote.Id);
             if (!string.IsNullOrEmpty(CurrentMilestone?.Id))
-                url.AppendFormat("&current-milestone={0}", CurrentMilestone.Id);
+                sb.AppendFormat("&current-milestone={0}", CurrentMilestone.Id);
             // Date-times at or below ApiDateTime.Minimum count as unset and are left out.
             if (EnteredDateTime > ApiDateTime.Minimum)
-                url.AppendFormat("&entered={0}", EnteredDateTime.ToString());
+                sb.AppendFormat("&entered={0}", EnteredDateTime.ToString());
             if (ExitedDateTime > ApiDateTime.Minimum)
-                url.AppendFormat("&exited={0}", ExitedDateTime.ToString());
+                sb.AppendFormat("&exited={0}", ExitedDateTime.ToString());
             if (!string.IsNullOrEmpty(this.PatientSchedule?.Id))
-                url.AppendFormat("&patient-schedule={0}", this.PatientSchedule.Id);
+                sb.AppendFormat("&patient-schedule={0}", this.PatientSchedule.Id);
             if (!string.IsNullOrEmpty(PrimaryMD?.Id))
-                url.AppendFormat("&primary-md={0}", PrimaryMD.Id);
+                sb.AppendFormat("&primary-md={0}", PrimaryMD.Id);
             if (!string.IsNullOrEmpty(PrimaryRN?.Id))
-                url.AppendFormat("&primary-rn={0}", PrimaryRN.Id);
+                sb.AppendFormat("&primary-rn={0}", PrimaryRN.Id);
             if (!string.IsNullOrEmpty(this.WorkFlowType?.Id))
-                url.AppendFormat("&work-flow-type={0}", this.WorkFlowType.Id);
+                sb.AppendFormat("&work-flow-type={0}", this.WorkFlowType.Id);
             // The history list is sent only when it is non-empty.
             if (WorkFlowMilestoneHistories.Count > 0)
-                url.Append(WorkFlowMilestoneHistories.ToApiAddString("work-flow-milestone-histories"));
+                sb.Append(WorkFlowMilestoneHistories.ToApiAddString("work-flow-milestone-histories"));
 
-            return url.ToString();
+            return sb.ToString();
         }
 
         /// <summary>
@@ -161,78 +161,78 @@ namespace NorneLin.Integrations.Framework.API.Resources
         /// </summary>
         internal string VariableString(params string[] fields)
         {
-            StringBuilder url = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
 
             foreach (string field in fields)
             {
                 if (field == "Entity")
                 {
-                    url.AppendFormat("&entity={0}", this.Entity.Id);
+                    sb.AppendFormat("&entity={0}", this.Entity.Id);
                     continue;
                 }
 
                 if (field == "WorkFlowApplication")
                 {
-                    url.AppendFormat("&work-flow-application={0}", this.WorkFlowApplication.Id);
+                    sb.AppendFormat("&work-flow-application={0}", this.WorkFlowApplication.Id);
                     continue;
                 }
 
                 if (field == "AssignedNote")
                 {
-                    url.AppendFormat("&assigned-note={0}", AssignedNote.Id);
+                    sb.AppendFormat("&assigned-note={0}", AssignedNote.Id);
                     continue;
                 }
 
                 if (field == "CurrentMilestone")
                 {
-                    url.AppendFormat("&current-milestone={0}", CurrentMilestone.Id);
+                    sb.AppendFormat("&current-milestone={0}", CurrentMilestone.Id);
                     continue;
                 }
 
                 if (field == "EnteredDateTime")
                 {
-                    url.AppendFormat("&entered={0}", EnteredDateTime.ToString());
+                    sb.AppendFormat("&entered={0}", EnteredDateTime.ToString());
                     continue;
                 }
 
                 if (field == "ExitedDateTime")
                 {
-                    url.AppendFormat("&exited={0}", ExitedDateTime.ToString());
+                    sb.AppendFormat("&exited={0}", ExitedDateTime.ToString());
                     continue;
                 }
 
                 if (field == "PatientSchedule")
                 {
-                    url.AppendFormat("&patient-schedule={0}", this.PatientSchedule.Id);
+                    sb.AppendFormat("&patient-schedule={0}", this.PatientSchedule.Id);
                     continue;
                 }
 
                 if (field == "PrimaryMD")
                 {
-                    url.AppendFormat("&primary-md={0}", PrimaryMD.Id);
+                    sb.AppendFormat("&primary-md={0}", PrimaryMD.Id);
                     continue;
                 }
 
                 if (field == "PrimaryRN")
                 {
-                    url.AppendFormat("&primary-rn={0}", PrimaryRN.Id);
+                    sb.AppendFormat("&primary-rn={0}", PrimaryRN.Id);
                     continue;
                 }
 
                 if (field == "WorkFlowType")
                 {
-                    url.AppendFormat("&work-flow-type={0}", this.WorkFlowType.Id);
+                    sb.AppendFormat("&work-flow-type={0}", this.WorkFlowType.Id);
                     continue;
                 }
 
                 if (field == "WorkFlowMilestoneHistories")
                 {
-                    url.Append(WorkFlowMilestoneHistories.ToApiAddString("work-flow-milestone-histories"));
+                    sb.Append(WorkFlowMilestoneHistories.ToApiAddString("work-flow-milestone-histories"));
                     continue;
                 }
             }
 
-            return url.ToString();
+            return sb.ToString();
         }
 
         /// <summary>

@@ -218,22 +218,22 @@ namespace NorneLin.Integrations.Framework.API
                 apiField.AppendFormat("{0}.", fieldNameKey);
 
                 //determine the new type
-                var type = resourceProperties[fieldNameKey];
+                var property = resourceProperties[fieldNameKey];
 
-                var typeInfo = type.PropertyType.GetTypeInfo();
+                var typeInfo = property.PropertyType.GetTypeInfo();
                 // For a generic property, the next segment is looked up on its first type
                 // argument, so a list resolves to its element type.
                 if (typeInfo.IsGenericType)
                 {
                     resource = typeInfo.GenericTypeArguments[0];
                 }
-                else if (type.PropertyType.IsArray)
+                else if (property.PropertyType.IsArray)
                 {
-                    resource = type.PropertyType.GetElementType();
+                    resource = property.PropertyType.GetElementType();
                 }
                 else
                 {
-                    resource = type.PropertyType;
+                    resource = property.PropertyType;
                 }
             }
 

@@ -32,7 +32,7 @@ namespace NorneLin.Integrations.Framework.API
 
         public static bool operator >(ApiDateBase d1, ApiDateBase d2)
         {
-            return (object)d1 != null && ((object)d2 == null || d1.DateTimeOffset > d2.DateTimeOffset);
+            return d1 != null && (d2 == null || d1.DateTimeOffset > d2.DateTimeOffset);
         }
 
         public static bool operator <(ApiDateBase d1, ApiDateBase d2)

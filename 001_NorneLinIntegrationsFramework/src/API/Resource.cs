@@ -437,7 +437,7 @@ namespace NorneLin.Integrations.Framework.API
                 convention = ApiCollectionConvention<T>.Default;
             }
 
-            var url = $"{connection.RestUrl(type)}{$"{path}.{connection.Serializer.Extension}?{convention.GetApiString()}"}";
+            var url = $"{connection.RestUrl(type)}{path}.{connection.Serializer.Extension}?{convention.GetApiString()}";
             return LoadList(connection, url, convention);
         }
 

@@ -217,8 +217,7 @@ namespace NorneLin.Integrations.Framework.API
 				return (T)type.GetTypeInfo().DeclaredProperties.FirstOrDefault(x => x.Name == propertyName).GetValue(null, null);
 			}
 
-			var resource = m_typePropertyValues[type][propertyName];
-			return (T)typeof(T).To(resource);
+			return (T)typeof(T).To(m_typePropertyValues[type][propertyName]);
 		}
 
 		public List<string> RequiredFieldNames<T>() where T : ResourceBasic

@@ -41,7 +41,7 @@ namespace NorneLin.Integrations.Framework.Serialization.Json
         {
             writer.WriteStartObject();
 
-            var rejectedKeys = new System.Collections.Generic.Dictionary<string, object>();
+            var writtenKeys = new System.Collections.Generic.Dictionary<string, object>();
 
             foreach (var property in value.GetType().GetRuntimeProperties().Where(x => x.GetMethod != null && x.GetMethod.IsPublic && !x.GetMethod.IsStatic))
             {
@@ -51,14 +51,14 @@ namespace NorneLin.Integrations.Framework.Serialization.Json
                 {
                     var propertyName = property.Name;
 
-                    if (rejectedKeys.ContainsKey(propertyName))
+                    if (writtenKeys.ContainsKey(propertyName))
                     {
-                        if (rejectedKeys[propertyName] != null)
+                        if (writtenKeys[propertyName] != null)
                         {
                             continue;
                         }
 
-                        rejectedKeys.Remove(propertyName);
+                        writtenKeys.Remove(propertyName);
                     }
 
                     writer.WritePropertyName(propertyName);
@@ -76,7 +76,7 @@ namespace NorneLin.Integrations.Framework.Serialization.Json
                         serializer.Serialize(writer, propertyValue, property.PropertyType);
                     }
 
-                    rejectedKeys.Add(propertyName, propertyValue);
+                    writtenKeys.Add(propertyName, propertyValue);
                 }
             }
 

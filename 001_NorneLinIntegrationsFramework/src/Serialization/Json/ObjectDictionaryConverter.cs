@@ -165,7 +165,7 @@ namespace NorneLin.Integrations.Framework.Serialization.Json
             {
                 writer.WriteStartObject();
 
-            var rejectedKeys = new System.Collections.Generic.Dictionary<string, object>();
+            var writtenKeys = new System.Collections.Generic.Dictionary<string, object>();
 
             foreach (var property in type.GetRuntimeProperties().Where(x => x.GetMethod != null && x.GetMethod.IsPublic))
                 {
@@ -173,14 +173,14 @@ namespace NorneLin.Integrations.Framework.Serialization.Json
                 {
                     var propertyName = property.Name;
 
-                    if (rejectedKeys.ContainsKey(propertyName))
+                    if (writtenKeys.ContainsKey(propertyName))
                     {
-                        if (rejectedKeys[propertyName] != null)
+                        if (writtenKeys[propertyName] != null)
                         {
                             continue;
                         }
 
-                        rejectedKeys.Remove(propertyName);
+                        writtenKeys.Remove(propertyName);
                     }
 
                     writer.WritePropertyName(propertyName);
@@ -198,7 +198,7 @@ namespace NorneLin.Integrations.Framework.Serialization.Json
                         serializer.Serialize(writer, propertyValue, property.PropertyType);
                     }
 
-                    rejectedKeys.Add(propertyName, propertyValue);
+                    writtenKeys.Add(propertyName, propertyValue);
                 }
                 }
 

@@ -49,7 +49,7 @@ namespace Mobile.Base
                 defaultValue: default(string),
                 defaultBindingMode: BindingMode.OneWay);
 
-        public string SearchData
+        public string SearchResults
         {
             get { return (string)GetValue(SearchResultsProperty); }
             set { SetValue(SearchResultsProperty, value); }

@@ -234,8 +234,8 @@ namespace Mobile.Locate
             convention.Limit = 1000;
 
             // Ids that are not numeric are recorded as null instead of failing.
-            long? locationId = long.TryParse(FilterLocation?.Id, out long result) ? result : (long?)null;
-            long? typeId = long.TryParse(FilterType?.Id, out long result1) ? result1 : (long?)null;
+            long? locationId = long.TryParse(FilterLocation?.Id, out long parsedLocationId) ? parsedLocationId : (long?)null;
+            long? typeId = long.TryParse(FilterType?.Id, out long parsedTypeId) ? parsedTypeId : (long?)null;
             convention.AddListViewFilterHistory(locationId, typeId, FilterStatus?.Name, FilterText);
 
             return convention;

@@ -7,7 +7,7 @@ namespace Mobile.Base.Models
     public partial class AlertDetail : BindableBase
     {
         private Alert alert;
-        private string newLocation;
+        private string locationName;
         private string locationLabel;
 
         public Alert Alert
@@ -59,8 +59,8 @@ namespace Mobile.Base.Models
 
         public string LocationName
         {
-            get => newLocation;
-            set => SetProperty(ref newLocation, value);
+            get => locationName;
+            set => SetProperty(ref locationName, value);
         }
 
         /// <summary>

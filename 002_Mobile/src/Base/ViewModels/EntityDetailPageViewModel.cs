@@ -265,32 +265,32 @@ namespace Mobile.Base.ViewModels
 				return;
 			}
 
-			var equipmentConvention = ApiCollectionConvention<Entity>.Default;
+			var entityConvention = ApiCollectionConvention<Entity>.Default;
 			// Fields shared by every entity kind; each branch below appends the fields that only
 			// that kind returns.
-			equipmentConvention.SelectString = "id,elementType,shortName,elementType,currentLocation.name,type.name,status.name,photo.id,photo.uri,notes,mapPosition.X,mapPosition.Y,mapPosition.map.id,mapPosition.map.scale,mapPosition.map.scaleX,mapPosition.map.scaleY,mapPosition.map.image.id,mapPosition.map.location.id,mapPosition.map.image.height,mapPosition.map.image.width, sensors.battery-state,sensors.provider";
-			equipmentConvention.UseEncodedIds = false;
+			entityConvention.SelectString = "id,elementType,shortName,elementType,currentLocation.name,type.name,status.name,photo.id,photo.uri,notes,mapPosition.X,mapPosition.Y,mapPosition.map.id,mapPosition.map.scale,mapPosition.map.scaleX,mapPosition.map.scaleY,mapPosition.map.image.id,mapPosition.map.location.id,mapPosition.map.image.height,mapPosition.map.image.width, sensors.battery-state,sensors.provider";
+			entityConvention.UseEncodedIds = false;
 
 			// entityType is compared exactly and case-sensitively; an unmatched value keeps only
 			// the shared fields.
 			if (string.Equals("equipment", entityType))
 			{
-				equipmentConvention.SelectString += ",name,manufacturer,model,serialNumber,fixedAssetNumber,owner,serviceStatus.name";
+				entityConvention.SelectString += ",name,manufacturer,model,serialNumber,fixedAssetNumber,owner,serviceStatus.name";
 			}
 			else if (string.Equals("patient-visit", entityType))
 			{
-				equipmentConvention.SelectString += ",patient.masterPatientIndex";
+				entityConvention.SelectString += ",patient.masterPatientIndex";
 			}
 			else if (string.Equals("staff", entityType))
 			{
-				equipmentConvention.SelectString += ",name,primaryLocation.name,pagerNumber,email,phoneEmail,cellphoneEmail,primaryCommunicationMethod.name,externalReferences";
+				entityConvention.SelectString += ",name,primaryLocation.name,pagerNumber,email,phoneEmail,cellphoneEmail,primaryCommunicationMethod.name,externalReferences";
 			}
 			else if (string.Equals("supply", entityType))
 			{
-				equipmentConvention.SelectString += ",name";
+				entityConvention.SelectString += ",name";
 			}
 
-			var response = await ResourceBasic.Load<Entity>(AuthService.ApiConnection, entityId, equipmentConvention);
+			var response = await ResourceBasic.Load<Entity>(AuthService.ApiConnection, entityId, entityConvention);
 
 			// If the data is none of the four known kinds, EntityDetails keeps its earlier value,
 			// while EntityDetailsJson is still replaced with the new content.

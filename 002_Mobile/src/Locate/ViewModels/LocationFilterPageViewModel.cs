@@ -124,14 +124,14 @@ namespace Mobile.Locate.ViewModels
         {
             // Sorted by Name descending, with -1 and "0" passed to ApiCollectionConvention as
             // given. LoadAll fetches the whole collection.
-            var Params = new NorneLin.Integrations.Framework.API.ApiCollectionConvention<NorneLin.Integrations.Framework.API.Resources.Location>(new ApiSort(ApiSortDirections.DESC, "Name"), -1, "0");
+            var convention = new NorneLin.Integrations.Framework.API.ApiCollectionConvention<NorneLin.Integrations.Framework.API.Resources.Location>(new ApiSort(ApiSortDirections.DESC, "Name"), -1, "0");
             // Keeps only locations whose level rank is from 2 to 6. Both bounds are exclusive.
-            Params.FilterString = "location-level.rank gt '1' and location-level.rank lt '7'";
-            Params.SelectString = "id,name,parent-hierarchy.sort(location-level.rank asc).name,parent-hierarchy.sort(location-level.rank asc).location-level," +
+            convention.FilterString = "location-level.rank gt '1' and location-level.rank lt '7'";
+            convention.SelectString = "id,name,parent-hierarchy.sort(location-level.rank asc).name,parent-hierarchy.sort(location-level.rank asc).location-level," +
                                   "location-level.name,map-location";
-            Params.UseEncodedIds = false;
+            convention.UseEncodedIds = false;
 
-            var locResult = await Resource.LoadAll<NorneLin.Integrations.Framework.API.Resources.Location>(AuthService.ApiConnection, Params);
+            var locResult = await Resource.LoadAll<NorneLin.Integrations.Framework.API.Resources.Location>(AuthService.ApiConnection, convention);
             if (locResult.Success)
             {
                 Locations = locResult.Data.Select(x => new LocateLocation(x)).ToList();

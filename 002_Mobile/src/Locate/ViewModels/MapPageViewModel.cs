@@ -136,8 +136,7 @@ namespace Mobile.Locate.ViewModels
 
             // The image id is null when no location, map location or image is set, and that null
             // goes to LoadMapImage as is.
-            var mapImage = await MapService.LoadMapImage(SearchService.FilterLocation?.MapLocation?.Image?.Id);
-            MapImageData = mapImage;
+            MapImageData = await MapService.LoadMapImage(SearchService.FilterLocation?.MapLocation?.Image?.Id);
             // The three loads run one after another, each awaited, on the service's current
             // filter.
             await SearchService.LoadStaffLocation(AuthService.ApiConnection);

@@ -59,7 +59,7 @@ namespace Mobile.Base.Droid
 
             if (hybridWebViewRenderer != null && hybridWebViewRenderer.TryGetTarget(out hybridRenderer))
             {
-                return hybridRenderer?.Element?.SearchData ?? string.Empty;
+                return hybridRenderer?.Element?.SearchResults ?? string.Empty;
             }
 
             return string.Empty;

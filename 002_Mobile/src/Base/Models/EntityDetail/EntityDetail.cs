@@ -145,8 +145,7 @@ namespace Mobile.Base.Models.EntityDetail
         {
             // With no photo a null id is passed through, and whatever comes back replaces
             // PhotoImageSource.
-            ImageSource result = await BinaryDataService.Instance.LoadBinaryDataImage(Photo?.Id);
-            PhotoImageSource = result;
+            PhotoImageSource = await BinaryDataService.Instance.LoadBinaryDataImage(Photo?.Id);
         }
         #endregion
     }

@@ -20,8 +20,8 @@ namespace Mobile.Locate.Droid
         protected override UriMatcher BuildUriMatcher()
         {
             var matcher = new UriMatcher(UriMatcher.NoMatch);
-            matcher.AddURI(AUTHORITY, SETTINGS_PATH, 0);
-            matcher.AddURI(AUTHORITY, "settings/*", 1);
+            matcher.AddURI(AUTHORITY, SETTINGS_PATH, GET_ALL_SETTINGS);
+            matcher.AddURI(AUTHORITY, "settings/*", GET_ONE_SETTING);
             return matcher;
         }
     }

@@ -4,10 +4,10 @@ using System;
 namespace Mobile.Base
 {
     /// <summary>
-    /// Carries an BribevexEvent through a standard EventHandler signature.
+    /// Carries a BribevexEvent through a standard EventHandler signature.
     /// </summary>
     public class BribevexEventArgs : EventArgs
     {
-        public BribevexEvent BribevexEv { get; set; }
+        public BribevexEvent BribevexEvent { get; set; }
     }
 }

@@ -53,7 +53,7 @@ namespace Mobile.Base
         public void HandleEvents(QueueDataEventArgs e)
         {
             foreach (var ev in e.Events)
-                BribevexEventReceived?.Invoke(this, new BribevexEventArgs { BribevexEv = ev });
+                BribevexEventReceived?.Invoke(this, new BribevexEventArgs { BribevexEvent = ev });
         }
 
         public void Dispose()

@@ -16,7 +16,7 @@ namespace Mobile.Locate
         public LocateAuthService()
         {
             eventQueueService = new EventQueueService(this);
-            eventQueueService.BribevexEventReceived += (sender, e) => AlertService.Instance?.HandleEvent(e.BribevexEv);
+            eventQueueService.BribevexEventReceived += (sender, e) => AlertService.Instance?.HandleEvent(e.BribevexEvent);
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace NorneLin.Integrations.Framework.Processes
             // retry.
             if (apiConnection.GetBribeVexVersion() < new Version(4, 6))
             {
-                throw new NotSupportedException($"CreateQueueWithCode not supported on BribeVex version prior to 4.6");
+                throw new NotSupportedException("CreateQueueWithCode not supported on BribeVex version prior to 4.6");
             }
 
             return CreateQueue(apiConnection, code, filter, expand, select, longPollingSeconds, timeoutSeconds, useEncodedIds);

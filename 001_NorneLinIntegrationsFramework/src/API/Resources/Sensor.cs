@@ -219,7 +219,7 @@ namespace NorneLin.Integrations.Framework.API.Resources {
     /// attachment rather than calling a dedicated action.
     /// </summary>
     public static Task<BribeVexResponse> DetachFromEntityByKey(IApiConnection connection, string keyName, string keyValue)
-      => connection.Post($"{connection.CreateByKeyUrl<Sensor>(keyName, keyValue)}.{connection.Serializer.Extension}", $"entity-attached-to=");
+      => connection.Post($"{connection.CreateByKeyUrl<Sensor>(keyName, keyValue)}.{connection.Serializer.Extension}", "entity-attached-to=");
 
     public Task<BribeVexResponse> DetachFromEntity(IApiConnection connection)
       => connection.Post($"{connection.CreateByIdUrl<Sensor>(Id)}.{connection.Serializer.Extension}", "entity-attached-to=");

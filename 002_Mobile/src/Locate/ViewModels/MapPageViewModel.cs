@@ -173,7 +173,7 @@ namespace Mobile.Locate.ViewModels
 
         private async Task NavigateToList()
         {
-            await _navigationService.NavigateAsync($"app:///ListPage");
+            await _navigationService.NavigateAsync("app:///ListPage");
         }
     }
 }

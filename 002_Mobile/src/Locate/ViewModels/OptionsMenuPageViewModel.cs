@@ -68,7 +68,7 @@ namespace Mobile.Locate.ViewModels
 			{
 				{ "templateProperties", TemplateProperties.Instance }
 			};
-			await navigationService.NavigateAsync($"app:///AuthPage", navigationParams);
+			await navigationService.NavigateAsync("app:///AuthPage", navigationParams);
 		}
 	}
 }
